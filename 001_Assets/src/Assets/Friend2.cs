@@ -89,13 +89,13 @@ public class Friend2 : MonoBehaviour
 		Popup.StartIndicator();
 
 		API.ListFriend(
-			caller: this,
-			requestParams: requestParams,
-			failMaintenance: Maintenance,
-			failNetworkdisable: NetworkDisable,
-			failTimeout: Timeout,
-			success: ListFriendSuccess,
-			fail: Fail
+			monoBehaviour: this,
+			sendData: requestParams,
+			maintenanceDelegate: Maintenance,
+			networkDisableDelegate: NetworkDisable,
+			timeoutDelegate: Timeout,
+			doneDelegate: ListFriendSuccess,
+			failDelegate: Fail
 		);
 	}
 
@@ -664,13 +664,13 @@ public class Friend2 : MonoBehaviour
 		};
 
 		API.UpdateFriendJson(
-			caller: this,
-			requestParams: updateParams,
-			failMaintenance: Maintenance,
-			failNetworkdisable: NetworkDisable,
-			failTimeout: Timeout,
-			success: DeleteSuccess,
-			fail: Fail
+			monoBehaviour: this,
+			sendData: updateParams,
+			maintenanceDelegate: Maintenance,
+			networkDisableDelegate: NetworkDisable,
+			timeoutDelegate: Timeout,
+			doneDelegate: DeleteSuccess,
+			failDelegate: Fail
 		);
 	}
 

@@ -63,7 +63,7 @@ public class DataSuccession : MonoBehaviour {
 		Popup.StartIndicator();
 
 		//デバイス取得
-		string deviceType = Util.GetDeviceType(); 
+		string deviceType = Util.GetDeviceType().ToString(); 
 		string deviceId = Util.GetDeviceID();
 
 		//APIリクエスト

@@ -16,7 +16,7 @@ public class FirstScene : MonoBehaviour
 	{
 		GoogleAnalytics.PageTracking(this, "初回起動画面");
 
-		bool flg = true;
+		bool flg = false;
 
 		string dirPath = Application.persistentDataPath + "/DeviceID/ID.txt";
 		

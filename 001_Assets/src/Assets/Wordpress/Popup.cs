@@ -67,7 +67,7 @@ public class Popup : MonoBehaviour {
 		}
 	}
 
-	public static void PopupMessageBox(string message,System.Action okAction){
+	public static void PopupMessageBox(string message,System.Action okAction = null){
 		SetPosition ();
 		Debug.Log ("メッセージボックスを表示(OK)");
 		GameObject.Find("Popup").GetComponent<Canvas>().enabled = true;
@@ -95,7 +95,7 @@ public class Popup : MonoBehaviour {
 		
 	}
 
-	public static void PopupYesCancelBox(string message,System.Action yesAction,System.Action cancelAction){
+	public static void PopupYesCancelBox(string message,System.Action yesAction,System.Action cancelAction = null){
 		SetPosition ();
 		Debug.Log ("メッセージボックスを表示(はい、キャンセル)");
 		GameObject.Find("Popup").GetComponent<Canvas>().enabled = true;

@@ -10,6 +10,16 @@ using System.IO;
 public static class OwnerData
 {
 	/// <summary>
+	/// 会員登録種別（ビット: 2 = 有料会員）.
+	/// </summary>
+	public enum REGIST_TYPE
+	{
+		NONE = 0,
+		RESERVATION = 1,
+		LITE = 2,
+	}
+
+	/// <summary>
 	/// 会員ID.
 	/// </summary>
 	private static string memberID = PlayerPrefs.GetString( "memberID", "0" );

@@ -266,6 +266,11 @@ public static class RoundData
 		/// 履歴リスト表示.
 		/// </summary>
 		HISTORY_LIST = 4,
+
+		/// <summary>
+		/// ラウンドなし（TOP と同じ）.
+		/// </summary>
+		NONE = TOP,
 	}
 	static private ROUND_STATUS status = ROUND_STATUS.TOP;
 	public static ROUND_STATUS Status { get { return status; } set { status = value; } }

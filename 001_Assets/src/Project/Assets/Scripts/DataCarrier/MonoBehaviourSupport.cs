@@ -1,0 +1,4 @@
+// RoundData.cs が using するだけの名前空間
+namespace MonoBehaviourSupport
+{
+}

@@ -1,0 +1,56 @@
+-- Stand-in for the app's back-end server (not rebuilt here): seed of the course database dat/golfdata{ver}.db.
+-- Tables and columns are the ones 001_Assets/src/scripts/Application/DBUtil.cs queries. Made-up courses.
+-- Ids are unique over the whole database. tee_class 1 = the default tee; icon_class / 10 - 1 = the tee image index.
+
+CREATE TABLE ms_golf_course_ds (
+	golf_course_id INTEGER PRIMARY KEY, golf_course_name TEXT NOT NULL, golf_course_kana TEXT NOT NULL,
+	golf_course_address TEXT NOT NULL, golf_course_number TEXT NOT NULL,
+	nomap_flg INTEGER NOT NULL DEFAULT 1, del_flg INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE ms_course_ds (
+	golf_course_id INTEGER NOT NULL, course_id INTEGER PRIMARY KEY, course_name TEXT NOT NULL,
+	sort_seq INTEGER NOT NULL, del_flg INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE ms_green_ds (
+	golf_course_id INTEGER NOT NULL, green_id INTEGER PRIMARY KEY, green_name TEXT NOT NULL,
+	del_flg INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE ms_tee_ds (
+	golf_course_id INTEGER NOT NULL, tee_id INTEGER PRIMARY KEY, tee_name TEXT NOT NULL, icon_class INTEGER NOT NULL,
+	sort_seq INTEGER NOT NULL, tee_class INTEGER NOT NULL DEFAULT 0, del_flg INTEGER NOT NULL DEFAULT 0);
+CREATE TABLE ms_course_detail_ds (
+	golf_course_id INTEGER NOT NULL, course_id INTEGER NOT NULL, green_id INTEGER NOT NULL, tee_id INTEGER NOT NULL,
+	yds_sum INTEGER NOT NULL, PRIMARY KEY (course_id, green_id, tee_id));
+
+INSERT INTO ms_golf_course_ds VALUES
+	(1001, 'みどり野カントリークラブ', 'ミドリノカントリークラブ', '東京都みどり市緑野町1-2-3', '042-000-1001', 0, 0),
+	(1002, 'しおさいベイゴルフ倶楽部', 'シオサイベイゴルフクラブ', '千葉県しおさい市潮見4-5-6', '0438-00-1002', 1, 0),
+	(1003, 'ひばり高原ゴルフコース', 'ヒバリコウゲンゴルフコース', '長野県ひばり郡高原村7-8', '0267-00-1003', 1, 0),
+	(1004, '北山ヒルズゴルフクラブ', 'キタヤマヒルズゴルフクラブ', '京都府北山市丘の上9-10', '075-000-1004', 1, 0);
+
+INSERT INTO ms_course_ds VALUES
+	(1001, 100101, 'OUT', 1, 0), (1001, 100102, 'IN', 2, 0),
+	(1002, 100201, 'OUT', 1, 0), (1002, 100202, 'IN', 2, 0), (1002, 100203, 'WEST', 3, 0),
+	(1003, 100301, 'OUT', 1, 0), (1003, 100302, 'IN', 2, 0),
+	(1004, 100401, 'EAST', 1, 0), (1004, 100402, 'WEST', 2, 0), (1004, 100403, 'SOUTH', 3, 0);
+
+INSERT INTO ms_green_ds VALUES
+	(1001, 100111, 'Aグリーン', 0), (1001, 100112, 'Bグリーン', 0),
+	(1002, 100211, 'Aグリーン', 0),
+	(1003, 100311, 'Aグリーン', 0), (1003, 100312, 'Bグリーン', 0),
+	(1004, 100411, 'Aグリーン', 0);
+
+INSERT INTO ms_tee_ds VALUES
+	(1001, 100121, 'バック', 20, 1, 0, 0), (1001, 100122, 'レギュラー', 30, 2, 1, 0),
+	(1001, 100123, 'フロント', 40, 3, 0, 0), (1001, 100124, 'レディース', 50, 4, 0, 0),
+	(1002, 100221, 'バック', 20, 1, 0, 0), (1002, 100222, 'レギュラー', 30, 2, 1, 0),
+	(1002, 100224, 'レディース', 50, 3, 0, 0),
+	(1003, 100321, 'バック', 20, 1, 0, 0), (1003, 100322, 'レギュラー', 30, 2, 1, 0),
+	(1003, 100323, 'フロント', 40, 3, 0, 0),
+	(1004, 100421, 'バック', 20, 1, 0, 0), (1004, 100422, 'レギュラー', 30, 2, 1, 0),
+	(1004, 100423, 'フロント', 40, 3, 0, 0), (1004, 100424, 'レディース', 50, 4, 0, 0);
+
+-- Yards of each nine-hole course per green and tee: longer from the back tees, a little different per course and green.
+INSERT INTO ms_course_detail_ds
+	SELECT c.golf_course_id, c.course_id, g.green_id, t.tee_id,
+		3500 - t.sort_seq * 180 + (c.course_id % 10) * 37 - (g.green_id % 2) * 25
+	FROM ms_course_ds c
+	JOIN ms_green_ds g ON g.golf_course_id = c.golf_course_id
+	JOIN ms_tee_ds t ON t.golf_course_id = c.golf_course_id;

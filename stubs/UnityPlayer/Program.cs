@@ -1,0 +1,19 @@
+// The start of the app in this stand-in: `dotnet run --project stubs/UnityPlayer`; commands come on standard input.
+using System;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Player player = new Player(Console.Out);
+		player.Start(args.Length > 0 ? args[0] : "Splash");
+		player.Report();
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			Console.WriteLine("> " + line);
+			if (!player.Run(line)) break;
+		}
+		return 0;
+	}
+}

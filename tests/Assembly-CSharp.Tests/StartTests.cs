@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace AppTests
+{
+	/// <summary>The start (issue 3): from Splash, as the player runs it, against an in-process GolfServer.</summary>
+	public class StartTests : IDisposable
+	{
+		readonly GolfServer.Server server = new GolfServer.Server(0);
+
+		public StartTests() { server.Log = TextWriter.Null; server.Start(); }
+		public void Dispose() { server.Dispose(); }
+
+		/// <summary>A new device registers a player: Splash → FirstScene → NameEntry → Top.</summary>
+		public static App Register(GolfServer.Server server, string name, string nick, string dataDir = null)
+		{
+			App app = new App(server, dataDir);
+			app.Run("send FirstScene OnClickFirstUse",
+				"send NameEntry OnClickNameInputButton", "type " + name,
+				"send NameEntry OnClickNickNameInputButton", "type " + nick,
+				"send NameEntry OnClickRegist");
+			Assert.Equal("Top", app.Scene);
+			return app;
+		}
+
+		[Fact]
+		public void NewDeviceDownloadsCourseDatabaseAndShowsFirstUse()
+		{
+			using (App app = new App(server))
+			{
+				Assert.Equal("FirstScene", app.Scene);
+				Assert.True(File.Exists(Path.Combine(app.DataDir, "cache", "golfdb.db")));
+				Assert.Null(app.Popup);
+			}
+		}
+
+		[Fact]
+		public void RegisterRefusesBlankNameThenReachesTopUnpaid()
+		{
+			using (App app = new App(server))
+			{
+				app.Run("send FirstScene OnClickFirstUse", "send NameEntry OnClickNameInputButton", "type 　 ");
+				Assert.Contains("名前を入力してください。", app.Run("send NameEntry OnClickRegist"));
+				app.Run("popup ok", "send NameEntry OnClickNameInputButton", "type 山田太郎", "send NameEntry OnClickRegist");
+				Assert.Equal("Top", app.Scene);
+				Assert.Equal(true, app.Static("OwnerData", "NonBillingFlg"));
+				Assert.Equal("山田太郎", app.Static("OwnerData", "Name"));
+			}
+		}
+
+		[Fact]
+		public void RegisteredPlayerRestartsStraightToTop()
+		{
+			string dir;
+			using (App first = Register(server, "佐藤花子", "はなこ")) dir = first.DataDir;
+			using (App again = new App(server, dir))
+			{
+				Assert.Equal("Top", again.Scene);
+				Assert.Equal("佐藤花子", again.Static("OwnerData", "Name"));
+			}
+		}
+	}
+}

@@ -29,12 +29,13 @@ namespace AppTests
 			}
 		}
 
-		public App(GolfServer.Server server, string dataDir = null)
+		public App(GolfServer.Server server, string dataDir = null, bool purchase = false)
 		{
 			DataDir = dataDir ?? Directory.CreateTempSubdirectory("golfapp").FullName;
 			Environment.SetEnvironmentVariable("UNITY_DATA_DIR", DataDir);
 			Assembly app = context.LoadFromAssemblyName(new AssemblyName("Assembly-CSharp"));
 			app.GetType("APIData").GetProperty("Address").SetValue(null, "127.0.0.1:" + server.Port + "/");
+			if (purchase) Purchase();
 			Type playerType = context.LoadFromAssemblyName(new AssemblyName("UnityPlayer")).GetType("Player");
 			player = Activator.CreateInstance(playerType, (TextWriter)output);
 			playerType.GetMethod("Start").Invoke(player, new object[] { "Splash" });
@@ -58,6 +59,16 @@ namespace AppTests
 		{
 			Type t = AppType(type);
 			return (object)t.GetProperty(member)?.GetValue(null) ?? t.GetField(member)?.GetValue(null);
+		}
+
+		/// <summary>Exceptions the app's scripts threw (the engine logs them and goes on, as Unity does).</summary>
+		public System.Collections.IList Errors { get { return (System.Collections.IList)Engine("Engine").GetField("Errors").GetValue(null); } }
+
+		/// <summary>For tests only: the billing stand-in's store now holds a paid monthly membership.</summary>
+		public void Purchase()
+		{
+			Type iab = context.LoadFromAssemblyName(new AssemblyName("Plugins")).GetType("GoogleIAB");
+			iab.GetMethod("SetPurchaseForTest").Invoke(null, new object[] { "com.dorbetor.golfgear.monthly02", "{\"orderId\":\"GPA.1\",\"productId\":\"com.dorbetor.golfgear.monthly02\"}", "sig" });
 		}
 
 		public void Dispose() { context.Unload(); }

@@ -60,5 +60,51 @@ namespace AppTests
 				Assert.Equal("佐藤花子", again.Static("OwnerData", "Name"));
 			}
 		}
+	
+		[Fact]
+		public void HomeShowsVersionNewsAndFreeIconAndSavesClubDistances()
+		{
+			using (App app = Register(server, "高橋", "たか"))
+			{
+				string screen = app.Run("show");
+				Assert.Contains("VersionText  Text \"Ver:1.0.0\"", screen);
+				Assert.Contains(server.NewInfo.Replace("\n", "\\n"), screen);
+				Assert.Contains("InterruptImage  Image (hidden)", screen);
+				Assert.Contains("InviteImage  Image (hidden)", screen);
+				Assert.Contains("\"clubDist1W\"", File.ReadAllText(Path.Combine(app.DataDir, "persistent", "PlayerPrefs.json")));
+				Assert.Empty(app.Errors);
+			}
+		}
+
+		[Fact]
+		public void ContactVersionUpReportAndQuitByBackKey()
+		{
+			using (App app = new App(server))
+			{
+				Assert.Contains("OpenURL: mailto:", app.Run("send FirstScene OnClickInquiry"));
+				app.Run("send FirstScene OnClickVersionUp");
+				Assert.Contains("mailto:", app.Run("popup yes"));
+				Assert.Single(server.ContactLogs);
+				app.Run("key escape");
+				Assert.Contains("終了します", app.Popup);
+				Assert.Contains("Application.Quit", app.Run("popup yes"));
+			}
+		}
+
+		[Fact]
+		public void MemberStaysFreeUnlessTheStoreHoldsAPurchase()
+		{
+			string dir;
+			using (App first = Register(server, "伊藤", "いと"))
+			{
+				dir = first.DataDir;
+				Assert.Equal(true, first.Static("OwnerData", "NonBillingFlg"));
+			}
+			using (App again = new App(server, dir, purchase: true))
+			{
+				Assert.Equal("Top", again.Scene);
+				Assert.Equal(false, again.Static("OwnerData", "NonBillingFlg"));
+			}
+		}
 	}
 }

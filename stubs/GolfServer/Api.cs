@@ -159,10 +159,10 @@ namespace GolfServer
 			return Ok("message", "", "newinfo", NewInfo, "round_list", new List<object>(m.Rounds), "regist_type", m.RegistType.ToString());
 		}
 
-		// Carry in yards of the club ids 1..25 (Top.GetClubSetSuccess: 5, 7 and 14 unused): 1W 3W 4W 5W - 7W - 2U..7U -
-		// 3I..9I PW AW SW PT; and the ids in the default bag.
-		static readonly int[] DefaultCarry = { 230, 215, 205, 195, 0, 185, 0, 200, 190, 180, 170, 160, 150, 0, 190, 180, 170, 160, 150, 140, 130, 120, 100, 80, 0 };
-		static readonly int[] DefaultBag = { 1, 2, 4, 10, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25 };
+		// The default bag, as ClubData's install defaults, by club id 1..25 (Top.GetClubSetSuccess; 5, 7, 14 unused):
+		// 1W 3W 4W 5W - 7W - 9W 2U 3U 4U 5U 6U - 3I 4I 5I 6I 7I 8I 9I PW AW SW LW. Carry in yards; the ids in the bag.
+		static readonly int[] DefaultCarry = { 230, 210, 200, 195, 0, 180, 0, 170, 200, 190, 180, 170, 160, 0, 180, 170, 160, 150, 140, 130, 120, 110, 95, 80, 60 };
+		static readonly int[] DefaultBag = { 1, 2, 4, 11, 12, 17, 18, 19, 20, 21, 22, 23, 24 };
 
 		static Dictionary<string, object> DefaultClubList()
 		{

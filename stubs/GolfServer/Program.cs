@@ -1,5 +1,5 @@
 // Stand-in for the app's back-end server (not rebuilt here): starts GolfServer.Server from the command line.
-// Port: args[0], else environment GOLFSERVER_PORT, else 5080. Runs until standard input ends or Ctrl+C.
+// Port: args[0], else environment GOLFSERVER_PORT, else 5080. Runs until Ctrl+C or SIGTERM (so it can run in the background).
 using System;
 using System.Threading;
 
@@ -22,7 +22,7 @@ namespace GolfServer
 				Console.WriteLine("GolfServer listening on http://127.0.0.1:" + server.Port + "/");
 				var stop = new ManualResetEventSlim();
 				Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };
-				new Thread(() => { while (Console.In.ReadLine() != null) { } stop.Set(); }) { IsBackground = true }.Start();
+				AppDomain.CurrentDomain.ProcessExit += (sender, e) => stop.Set();
 				stop.Wait();
 			}
 			return 0;

@@ -1,14 +1,15 @@
 -- Stand-in for the app's back-end server (not rebuilt here): seed of the course database dat/golfdata{ver}.db.
 -- Tables and columns are the ones 001_Assets/src/scripts/Application/DBUtil.cs queries. Made-up courses.
--- Ids are unique over the whole database. tee_class 1 = the default tee; icon_class / 10 - 1 = the tee image index.
+-- Nine-hole course ids count from 1 within each golf course (HistoryRound uses course_id - 1 as the map's course number);
+-- green and tee ids are unique over the whole database. tee_class 1 = the default tee; icon_class / 10 - 1 = the tee image index.
 
 CREATE TABLE ms_golf_course_ds (
 	golf_course_id INTEGER PRIMARY KEY, golf_course_name TEXT NOT NULL, golf_course_kana TEXT NOT NULL,
 	golf_course_address TEXT NOT NULL, golf_course_number TEXT NOT NULL,
 	nomap_flg INTEGER NOT NULL DEFAULT 1, del_flg INTEGER NOT NULL DEFAULT 0);
 CREATE TABLE ms_course_ds (
-	golf_course_id INTEGER NOT NULL, course_id INTEGER PRIMARY KEY, course_name TEXT NOT NULL,
-	sort_seq INTEGER NOT NULL, del_flg INTEGER NOT NULL DEFAULT 0);
+	golf_course_id INTEGER NOT NULL, course_id INTEGER NOT NULL, course_name TEXT NOT NULL,
+	sort_seq INTEGER NOT NULL, del_flg INTEGER NOT NULL DEFAULT 0, PRIMARY KEY (golf_course_id, course_id));
 CREATE TABLE ms_green_ds (
 	golf_course_id INTEGER NOT NULL, green_id INTEGER PRIMARY KEY, green_name TEXT NOT NULL,
 	del_flg INTEGER NOT NULL DEFAULT 0);
@@ -17,7 +18,7 @@ CREATE TABLE ms_tee_ds (
 	sort_seq INTEGER NOT NULL, tee_class INTEGER NOT NULL DEFAULT 0, del_flg INTEGER NOT NULL DEFAULT 0);
 CREATE TABLE ms_course_detail_ds (
 	golf_course_id INTEGER NOT NULL, course_id INTEGER NOT NULL, green_id INTEGER NOT NULL, tee_id INTEGER NOT NULL,
-	yds_sum INTEGER NOT NULL, PRIMARY KEY (course_id, green_id, tee_id));
+	yds_sum INTEGER NOT NULL, PRIMARY KEY (golf_course_id, course_id, green_id, tee_id));
 
 INSERT INTO ms_golf_course_ds VALUES
 	(1001, 'みどり野カントリークラブ', 'ミドリノカントリークラブ', '東京都みどり市緑野町1-2-3', '042-000-1001', 0, 0),
@@ -26,10 +27,10 @@ INSERT INTO ms_golf_course_ds VALUES
 	(1004, '北山ヒルズゴルフクラブ', 'キタヤマヒルズゴルフクラブ', '京都府北山市丘の上9-10', '075-000-1004', 1, 0);
 
 INSERT INTO ms_course_ds VALUES
-	(1001, 100101, 'OUT', 1, 0), (1001, 100102, 'IN', 2, 0),
-	(1002, 100201, 'OUT', 1, 0), (1002, 100202, 'IN', 2, 0), (1002, 100203, 'WEST', 3, 0),
-	(1003, 100301, 'OUT', 1, 0), (1003, 100302, 'IN', 2, 0),
-	(1004, 100401, 'EAST', 1, 0), (1004, 100402, 'WEST', 2, 0), (1004, 100403, 'SOUTH', 3, 0);
+	(1001, 1, 'OUT', 1, 0), (1001, 2, 'IN', 2, 0),
+	(1002, 1, 'OUT', 1, 0), (1002, 2, 'IN', 2, 0), (1002, 3, 'WEST', 3, 0),
+	(1003, 1, 'OUT', 1, 0), (1003, 2, 'IN', 2, 0),
+	(1004, 1, 'EAST', 1, 0), (1004, 2, 'WEST', 2, 0), (1004, 3, 'SOUTH', 3, 0);
 
 INSERT INTO ms_green_ds VALUES
 	(1001, 100111, 'Aグリーン', 0), (1001, 100112, 'Bグリーン', 0),

@@ -48,16 +48,27 @@ namespace GolfServer
 			return new Dictionary<string, Func<Request, object>>
 			{
 				["v2Device/checkDevice"] = CheckDevice,
+				["v2Device/setSucceedPw"] = SetSucceedPw,
+				["v2Device/autherSucceedPw"] = AutherSucceedPw,
+				["v2Device/resetDevice"] = ResetDevice,
 				["v2MyProfile/inputProfile"] = InputProfile,
 				["v2MyProfile/getProfile"] = GetProfile,
 				["v2MyProfile/updateProfile"] = UpdateProfile,
 				["v2System/getValue"] = GetValue,
 				["v2RoundList/listRound"] = ListRound,
+				["v2RoundEnd/abortRound"] = AbortRound,
+				["v2GolfData/getGolfData"] = GetGolfData,
+				["v2RoundSet/inputRound"] = InputRound,
+				["v2RoundSet/getRound"] = GetRound,
+				["v2RoundSet/getMember"] = GetMember,
 				["v2Clubset/getClubSet"] = GetClubSet,
 				["v2Clubset/inputClubSet"] = InputClubSet,
 				["v2Purchase/androidReceiptCheck"] = AndroidReceiptCheck,
 				["v2Purchase/androidPurchase"] = AndroidPurchase,
 				["v2Log/contactlog"] = ContactLog,
+				["v2Friend/listFriend"] = ListFriend,
+				["v2Friend/updateFriend"] = UpdateFriend,
+				["v2MyProfile/searchPlayerId"] = SearchPlayerId,
 			};
 		}
 
@@ -156,7 +167,7 @@ namespace GolfServer
 		object ListRound(Request req)
 		{
 			Member m = Auth(req);
-			return Ok("message", "", "newinfo", NewInfo, "round_list", new List<object>(m.Rounds), "regist_type", m.RegistType.ToString());
+			return Ok("message", "", "newinfo", NewInfo, "round_list", RoundList(m, Str(req, "list_type")), "regist_type", m.RegistType.ToString());
 		}
 
 		// The default bag, as ClubData's install defaults, by club id 1..25 (Top.GetClubSetSuccess; 5, 7, 14 unused):

@@ -5,17 +5,28 @@
 // 404 unknown path or data). Members, devices, club sets and purchase state are kept in memory only.
 // Paths served (handlers in Api.cs):
 //   v2Device/checkDevice           form  member on this device, server address (http/host), ver_golf
+//   v2Device/setSucceedPw          form  takeover password for 30 days -> pw_limit (ApiDevice.cs)
+//   v2Device/autherSucceedPw       form  takeover number + password -> the member moves to device_id; else 401
+//   v2Device/resetDevice           JSON  the device lets go of its member
 //   dat/golfdata{ver}.db           GET   the course database: SQLite bytes built from seed.sql at start
 //   v2MyProfile/inputProfile       form  new member for device_id (mem_no, player_id, succeed_no)
 //   v2MyProfile/getProfile         form  names, ids, purchase state, settings
 //   v2MyProfile/updateProfile      form  score_card_nm, ranking_nm, pat_input_class, auto_score_flg
 //   v2System/getValue              form  tag "version" -> app version; tag "support" -> notice texts
-//   v2RoundList/listRound          form  news text, the member's rounds (none yet), regist_type
+//   v2RoundList/listRound          form  news text, the member's rounds (list_type 0 made, 1 invited; ApiRound.cs), regist_type
+//   v2RoundSet/inputRound          JSON  new round of one group "A" and its members -> compe_seq, group_id (ApiRound.cs)
+//   v2RoundSet/getRound            form  the round: event code/pass/name, creator, info, setup, drnear_list, group_list
+//   v2RoundSet/getMember           JSON  the group's members (del_flg, play_start, sort_seq)
+//   v2RoundEnd/abortRound          JSON  takes the round off the member's lists (an invitation declined leaves the group)
+//   v2GolfData/getGolfData         JSON/form  pars, handicaps, dnc per course; yards per course, green, tee; regist_type
 //   v2Clubset/getClubSet           form/JSON  the member's bag, else the default bag
 //   v2Clubset/inputClubSet         JSON  replaces the member's bag
 //   v2Purchase/androidReceiptCheck JSON  purchase state
 //   v2Purchase/androidPurchase     JSON  base64 purchase JSON -> paid for one month
 //   v2Log/contactlog               JSON  stores code and message
+//   v2Friend/listFriend            form  the member's friends changed since `update` (ApiFriend.cs)
+//   v2Friend/updateFriend          JSON  adds (friend_no "0"), renames or deletes (del_flg "1"); the changed records
+//   v2MyProfile/searchPlayerId     JSON  player_id -> mem_no ("0" if none), score_card_nm
 using System;
 using System.Collections.Generic;
 using System.Globalization;

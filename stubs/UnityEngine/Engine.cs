@@ -162,6 +162,14 @@ namespace UnityEngine
 			return true;
 		}
 
+		/// <summary>The scene list gives all the children an object (a prefab) has: they are made, and Transform.Find
+		/// gives null for any other, in the object's copies too.</summary>
+		public static void HoldsOnly(GameObject g, IEnumerable<string> children)
+		{
+			foreach (string c in children) g.transform.Find(c);
+			g.complete = true;
+		}
+
 		public static bool IsEngineType(Type t) { return t.Assembly == typeof(Engine).Assembly && !t.IsAbstract && typeof(Component).IsAssignableFrom(t); }
 
 		// --- messages ---

@@ -82,7 +82,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfFlag = true;
-		internal bool keepOnLoad;
+		internal bool keepOnLoad, complete;
 		public string tag = "Untagged";
 		public int layer;
 
@@ -168,7 +168,7 @@ namespace UnityEngine
 		}
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map)
 		{
-			GameObject g = new GameObject(src.name, parent) { activeSelfFlag = src.activeSelfFlag, tag = src.tag };
+			GameObject g = new GameObject(src.name, parent) { activeSelfFlag = src.activeSelfFlag, tag = src.tag, complete = src.complete };
 			((RectTransform)g.transform).CopyFrom((RectTransform)src.transform);
 			map[src] = g; map[src.transform] = g.transform;
 			foreach (Component c in src.components.Skip(1))

@@ -47,12 +47,17 @@ namespace UnityEngine
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		List<Transform> Siblings() { return m_parent != null ? m_parent.children : Engine.roots.Select(g => g.transform).ToList(); }
 
-		// A child that the scene (or prefab) would have held is made on first use, as GameObject.Find does.
+		// A child that the scene (or prefab) would have held is made on first use, as GameObject.Find does,
+		// unless the scene list gave all the object's children (Engine.HoldsOnly): then a missing one is null.
 		public Transform Find(string path)
 		{
 			Transform t = this;
 			foreach (string part in path.Split('/'))
-				t = t.children.FirstOrDefault(c => c.name == part) ?? new GameObject(part, t).transform;
+			{
+				Transform c = t.children.FirstOrDefault(x => x.name == part);
+				if (c == null && t.gameObject.complete) return null;
+				t = c ?? new GameObject(part, t).transform;
+			}
 			return t;
 		}
 		public Transform FindChild(string path) { return Find(path); }

@@ -52,11 +52,21 @@ public class Player
 			case "quit": return false;
 			case "send":
 				{
-					string[] s = rest.Split(' ', 3);
-					GameObject.Find(s[0]).SendMessage(s[1], s.Length > 2 ? s[2] : null);
+					// send OBJECT#N ...: the Nth active object of that name (rows share their prefab's names)
+					string[] s = rest.Split(' ', 3), o = s[0].Split('#');
+					GameObject g = o.Length > 1 ? Engine.AllObjects().Where(x => x.activeInHierarchy && x.name == o[0]).ElementAt(int.Parse(o[1]) - 1) : GameObject.Find(s[0]);
+					g.SendMessage(s[1], s.Length > 2 ? s[2] : null);
 					break;
 				}
-			case "click": GameObject.Find(rest).GetComponent<Button>().onClick.Invoke(); break;
+			case "click":
+				{
+					// click OBJECT [N]: the Nth active object of that name (rows share their prefab's names)
+					int sp = rest.LastIndexOf(' '), n;
+					GameObject g = sp > 0 && int.TryParse(rest.Substring(sp + 1), out n)
+						? Engine.AllObjects().Where(o => o.activeInHierarchy && o.name == rest.Substring(0, sp)).ElementAt(n - 1) : GameObject.Find(rest);
+					g.GetComponent<Button>().onClick.Invoke();
+					break;
+				}
 			case "type":
 				if (!TouchScreenKeyboard.Type(rest)) output.WriteLine("(no keyboard is open)");
 				for (int i = 0; i < 3; i++) Engine.Frame();
@@ -125,7 +135,7 @@ public class Player
 			{
 				case Text t: parts.Add("Text \"" + t.text.Replace("\n", "\\n") + "\""); break;
 				case InputField f: parts.Add("InputField \"" + f.text + "\""); break;
-				case Button b: parts.Add(b.interactable ? "Button" : "Button (disabled)"); break;
+				case Button b: parts.Add(b.interactable && b.enabled ? "Button" : "Button (disabled)"); break;
 				case Canvas cv: parts.Add(cv.enabled ? "Canvas" : "Canvas (hidden)"); break;
 				case Image im: if (!im.enabled) parts.Add("Image (hidden)"); break;
 				default: if (c is MonoBehaviour && !Engine.IsEngineType(c.GetType())) parts.Add(c.GetType().Name); break;

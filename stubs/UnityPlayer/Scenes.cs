@@ -4,7 +4,9 @@
 //   Object/Child: Script Script ...            objects and their components (app scripts or engine components)
 //   inactive Object                             the object starts inactive
 //   absent Object                               the scene has no such object: GameObject.Find gives null (unless the scene lists it)
-//   event Object.Script.field Object.Method     a UnityEvent field wired to a method (SendMessage on that object)
+//   event Object.Script.field Object.Method [ARG]  a UnityEvent field wired to a method (SendMessage on that object,
+//                                               with the static argument the inspector gave, if any)
+//   children Object Name Name ...               the object (a prefab) has only these children: Transform.Find gives null for others
 //   textof InputObject TextObject               the InputField's text component is that Text
 //   set Object.Script.field VALUE               an inspector value (string, number, bool)
 using System;
@@ -59,12 +61,13 @@ public static class Scenes
 			{
 				case "inactive": GameObject.Find(w[1]).SetActive(false); break;
 				case "absent": if (!lines.Any(l => l.StartsWith(w[1] + ":"))) Engine.Absent.Add(w[1]); break;
+				case "children": Engine.HoldsOnly(GameObject.Find(w[1]), w.Length > 2 ? w[2].Split(' ') : new string[0]); break;
 				case "textof": GameObject.Find(w[1]).GetComponent<InputField>().textComponent = GameObject.Find(w[2]).GetComponent<Text>(); break;
 				case "event":
 					{
-						string[] target = w[2].Split('.');
+						string[] call = w[2].Split(' ', 2), target = call[0].Split('.');
 						GameObject receiver = GameObject.Find(target[0]);
-						((UnityEvent)Field(w[1], out Component owner).GetValue(owner)).AddListener(() => receiver.SendMessage(target[1]));
+						((UnityEvent)Field(w[1], out Component owner).GetValue(owner)).AddListener(() => receiver.SendMessage(target[1], call.Length > 1 ? call[1] : null));
 						break;
 					}
 				case "set":

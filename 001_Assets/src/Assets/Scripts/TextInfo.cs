@@ -59,7 +59,7 @@ public class TextInfo : MonoBehaviour {
                 break;
             default:
                 Popup.PopupMessageBox("タイトルが設定されていません。", null);
-                break;
+                return;
         }
         API.GetValue(this, postData, Maintenance, NetworkDisable, Timeout, Success, Fail);
     }

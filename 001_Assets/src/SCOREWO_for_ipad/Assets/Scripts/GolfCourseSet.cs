@@ -109,9 +109,9 @@ public class GolfCourseSet : MonoBehaviour {
         var googleMapAddress = mapAddress;
         var escapeAddress = Uri.EscapeDataString("\"" + golfCourseName + "\" " + googleMapAddress);
         if (Binding.CanOpenGoogleMap()) {
-            Application.OpenURL("comgooglemaps://?daddr=" + escapeAddress + "&date=" + DateTime.Today.ToString("yyyy/MM/dd") + "&time=" + DateTime.Now.ToString("hh:mm"));
+            Application.OpenURL("comgooglemaps://?daddr=" + escapeAddress + "&date=" + DateTime.Today.ToString("yyyy/MM/dd") + "&time=" + DateTime.Now.ToString("HH:mm"));
         } else {
-            Application.OpenURL("https://maps.google.co.jp/maps?daddr=" + escapeAddress + "&date=" + DateTime.Today.ToString("yyyy/MM/dd") + "&time=" + DateTime.Now.ToString("hh:mm")+"&dirflg=d");
+            Application.OpenURL("https://maps.google.co.jp/maps?daddr=" + escapeAddress + "&date=" + DateTime.Today.ToString("yyyy/MM/dd") + "&time=" + DateTime.Now.ToString("HH:mm")+"&dirflg=d");
         }
     }
 

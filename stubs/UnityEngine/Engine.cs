@@ -148,10 +148,10 @@ namespace UnityEngine
 			string[] path = name.TrimStart('/').Split('/');
 			IEnumerable<GameObject> all = AllObjects().ToList();
 			GameObject found = all.FirstOrDefault(g => g.activeInHierarchy && g.name == path[path.Length - 1] && PathMatches(g, path));
-			if (found != null || Absent.Contains(name) || all.Any(g => g.name == path[path.Length - 1])) return found;
-			// The scene file would have held it: make it on first use.
-			GameObject made = null;
-			foreach (string part in path) made = made == null ? new GameObject(part) : made.transform.Find(part).gameObject;
+			if (found != null || Absent.Contains(name) || all.Any(g => g.name == path[path.Length - 1] && PathMatches(g, path))) return found;
+			// The scene file would have held it: make it on first use (under the path's first object, if there is one).
+			GameObject made = all.FirstOrDefault(g => g.name == path[0] && (path.Length > 1 || g.transform.parent == null)) ?? new GameObject(path[0]);
+			foreach (string part in path.Skip(1)) made = made.transform.Find(part).gameObject;
 			return made;
 		}
 		static bool PathMatches(GameObject g, string[] path)

@@ -63,8 +63,10 @@ public class Player
 					// click OBJECT [N]: the Nth active object of that name (rows share their prefab's names)
 					int sp = rest.LastIndexOf(' '), n;
 					GameObject g = sp > 0 && int.TryParse(rest.Substring(sp + 1), out n)
-						? Engine.AllObjects().Where(o => o.activeInHierarchy && o.name == rest.Substring(0, sp)).ElementAt(n - 1) : GameObject.Find(rest);
-					g.GetComponent<Button>().onClick.Invoke();
+						? Engine.AllObjects().Where(o => o.activeInHierarchy && o.name == rest.Substring(0, sp)).ElementAtOrDefault(n - 1) : GameObject.Find(rest);
+					if (g == null) { output.WriteLine("(no " + rest + ")"); return true; }
+					Button b = g.GetComponent<Button>();
+					if (b.interactable) b.onClick.Invoke(); else output.WriteLine("(" + rest + " is disabled)");  // a disabled button ignores taps
 					break;
 				}
 			case "type":

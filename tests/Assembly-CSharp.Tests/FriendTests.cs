@@ -120,6 +120,27 @@ namespace AppTests
 		}
 
 		[Fact]
+		public void PickFriendForRoundOnMemberSetting()
+		{
+			string id = OtherPlayer("すずき");
+			using (App app = OnFriendList("やまだ"))
+			{
+				AddByName(app, "あべ");
+				AddByName(app, "たなか");
+				AddById(app, id);
+				app.Run("send Friend OnClickReturn", "send MenuButton OnClickTop", "send Top OnClickRound", "send RoundSelect OnClickCreate",
+					"click CreateButtonPrefub(Clone)", "send RoundCreate OnClickGolfCourse", "set SearchBar みどり", "send GolfCourseSelect OnClickSearch",
+					"click lightGrayButton(Clone)", "send GolfCourseSet OnClickEnter", "send RoundCreate OnClickNext", "send CourseSetting OnClickNext", "popup cancel");
+				app.Run("send MemberSetting OnClickPlayer 1", "click grayButtonPrefub(Clone)");
+				Assert.Contains("PlayerText1  Text \"あべ\"", app.Run("show"));
+				app.Run("send MemberSetting OnClickPlayer 2");
+				Assert.Equal(new[] { "すずき", "たなか" }, Rows(app).Select(r => r.Split(' ')[0]));  // the friend picked is hidden
+				Assert.DoesNotContain("ListEdit_Button", app.Run("send Friend OnClickEdit", "click Lock_Button 2", "show"));  // no renaming a member
+				Assert.Empty(app.Errors);
+			}
+		}
+
+		[Fact]
 		public void EntryRefusesOwnUnknownEmptyAndRepeatedFriends()
 		{
 			string id = OtherPlayer("鈴木一郎");

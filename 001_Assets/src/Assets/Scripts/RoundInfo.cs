@@ -527,7 +527,7 @@ public class RoundInfo : MonoBehaviour
         int count = courseData.Length;
         RoundData.DrNearList = new string[count, 9];
 
-        for (int idx = 0; idx < Mathf.Min(RoundData.DrNearList.GetLength(0), drNearList.Count); ++idx) {
+        for (int idx = 0; idx < RoundData.DrNearList.GetLength(0); ++idx) {
 
             string cid = courseData[idx]["course_id"].ToString();
 

@@ -650,7 +650,7 @@ public class Friend : MonoBehaviour {
 
 
 						// 0より大きければ会員
-						if( int.Parse(buf["mem_no"].ToString()) > 0 ){
+						if( !obj.transform.FindChild ("IDText").GetComponent<Text> ().text.Contains ("非会員") ){
 							obj.transform.FindChild ("ListEdit_Button").gameObject.SetActive (false);
 						}else {
 							obj.transform.FindChild ("ListEdit_Button").gameObject.SetActive (true);

@@ -356,7 +356,7 @@ public class CourseSetting : MonoBehaviour {
 			sendData.Add("play_date", playDate);
 		}
 		if (startHole != (RoundData.StartHole + 1).ToString() + "ホール") {
-			sendData.Add("start_hole", startHole);
+			sendData.Add("start_hole", startHole.Replace("ホール", string.Empty));
 		}
 		if (DBUtil.GetGreenID(GolfCourseData.GolfCourseID, green) != RoundData.GreenID) {
 			sendData.Add("green_id", DBUtil.GetGreenID(GolfCourseData.GolfCourseID, green));

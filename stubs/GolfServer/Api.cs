@@ -69,6 +69,19 @@ namespace GolfServer
 				["v2Friend/listFriend"] = ListFriend,
 				["v2Friend/updateFriend"] = UpdateFriend,
 				["v2MyProfile/searchPlayerId"] = SearchPlayerId,
+				["v2RoundSet/listOpenEvent"] = ListOpenEvent,
+				["v2RoundSet/searchEvent"] = SearchEvent,
+				["v2RoundSet/linkEvent"] = LinkEvent,
+				["v2RoundSet/updateEvent"] = UpdateEvent,
+				["v2RoundSet/updateCourse"] = UpdateCourse,
+				["v2RoundSet/updateMember"] = UpdateMember,
+				["v2RoundEnd/startRound"] = StartRound,
+				["v2RoundScore/getScore"] = GetScore,
+				["v2RoundScore/inputScore"] = InputScore,
+				["v2Locate/setStrokePoint"] = SetStrokePoint,
+				["v2RoundEnd/holeoutRound"] = HoleoutRound,
+				["v2RoundEnd/setOpenEventScore"] = SetOpenEventScore,
+				["v2Image/getScoreImage"] = GetScoreImage,
 			};
 		}
 

@@ -113,17 +113,12 @@ namespace GolfServer
 			Member m = Auth(req);
 			Round r = RoundOf(req, m);
 			Group mine = r.Groups.FirstOrDefault(g => g.GroupId == Str(req, "group_id")) ?? GroupOf(r, m.MemNo) ?? r.Groups[0];
-			List<object> groups = r.Groups.Select(g => (object)new Dictionary<string, object>
-			{
-				["compe_seq"] = r.CompeSeq, ["group_id"] = g.GroupId, ["play_date"] = g.PlayDate, ["out_course_id"] = g.OutCourseId,
-				["in_course_id"] = g.InCourseId, ["start_hole"] = g.StartHole,
-				["member_list"] = g.Members.Where(x => x.DelFlg == "0").Select(x => (object)new Dictionary<string, object> { ["mem_name"] = x.MemName }).ToList(),
-			}).ToList();
-			return Ok("message", "", "golf_course_id", r.GolfCourseId, "event_seq", r.EventSeq, "event_code", r.EventCode,
-				"event_pass", r.EventPass, "event_name", r.EventName, "mk_mem_name", members[r.MkMemNo].Name, "info", r.Info,
+			Round e = EventOf(r);  // the event's fields and groups (ApiEvent.cs)
+			return Ok("message", "", "golf_course_id", r.GolfCourseId, "event_seq", r.EventSeq, "event_code", e.EventCode,
+				"event_pass", e.EventPass, "event_name", e.EventName, "mk_mem_name", MkMemName(e), "info", e.Info,
 				"play_date", mine.PlayDate, "weather_class", r.WeatherClass, "wind_class", r.WindClass, "event_mode", r.EventMode,
-				"event_start", r.EventStart, "event_end", r.EventEnd, "out_course_id", mine.OutCourseId, "in_course_id", mine.InCourseId,
-				"start_hole", mine.StartHole, "green_id", mine.GreenId, "drnear_list", r.DrNear, "group_list", groups);
+				"event_start", e.EventStart, "event_end", e.EventEnd, "out_course_id", mine.OutCourseId, "in_course_id", mine.InCourseId,
+				"start_hole", mine.StartHole, "green_id", mine.GreenId, "drnear_list", r.DrNear, "group_list", GroupList(e));
 		}
 
 		object GetMember(Request req)

@@ -15,7 +15,7 @@
 //   v2System/getValue              form  tag "version" -> app version; tag "support" -> notice texts
 //   v2RoundList/listRound          form  news text, the member's rounds (list_type 0 made, 1 invited; ApiRound.cs), regist_type
 //   v2RoundSet/inputRound          JSON  new round of one group "A" and its members -> compe_seq, group_id (ApiRound.cs)
-//   v2RoundSet/getRound            form  the round: event code/pass/name, creator, info, setup, drnear_list, group_list
+//   v2RoundSet/getRound            form  the round: its event's code/pass/name, creator, info, groups; its setup, drnear_list
 //   v2RoundSet/getMember           JSON  the group's members (del_flg, play_start, sort_seq)
 //   v2RoundEnd/abortRound          JSON  takes the round off the member's lists (an invitation declined leaves the group)
 //   v2GolfData/getGolfData         JSON/form  pars, handicaps, dnc per course; yards per course, green, tee; regist_type
@@ -27,6 +27,19 @@
 //   v2Friend/listFriend            form  the member's friends changed since `update` (ApiFriend.cs)
 //   v2Friend/updateFriend          JSON  adds (friend_no "0"), renames or deletes (del_flg "1"); the changed records
 //   v2MyProfile/searchPlayerId     JSON  player_id -> mem_no ("0" if none), score_card_nm
+//   v2RoundSet/listOpenEvent       JSON  open competitions in their period (ApiEvent.cs)
+//   v2RoundSet/searchEvent         form  event_code + event_pass -> the event and its groups; count "0" if none
+//   v2RoundSet/linkEvent           form  link_mode 1 the round joins event_seq's leaderboard (-2 other golf course), 2 leaves it
+//   v2RoundSet/updateEvent         JSON  event name, password, info
+//   v2RoundSet/updateCourse        JSON  the changed setup fields (start_hole a number, else 400); dr/near holes
+//   v2RoundSet/updateMember        JSON  members taken out, re-teed, added (result 1 more than four, 2 started) -> member_list
+//   v2RoundEnd/startRound          JSON  the member starts playing -> result 1 first start, 2 again, 3 taken off the group (ApiScore.cs)
+//   v2RoundScore/getScore          JSON  the group's members with 18 holes each (asker first; its extras unless ext_flg 0)
+//   v2RoundScore/inputScore        JSON  stores the holes sent (a row another member entered is kept) -> as getScore
+//   v2Locate/setStrokePoint        JSON  keeps the member's shot points of the round
+//   v2RoundEnd/holeoutRound        JSON  the round is finished for the member: off its lists, kept for history
+//   v2RoundEnd/setOpenEventScore   JSON  marks the member's finished round as entered in its event
+//   v2Image/getScoreImage          JSON  a blank PNG, 1x2 with the stats (option 1): the card renderer is not rebuilt
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -470,7 +470,8 @@ public class ScoreInput : MonoBehaviour {
 		}
 		else
 		{
-			num = int.Parse(GameObject.Find("ScoreText" + index + "0").GetComponent<Text>().text) - 1;
+			if (GameObject.Find("ScoreText" + index + "0").GetComponent<Text>().text != "クリア")
+				num = int.Parse(GameObject.Find("ScoreText" + index + "0").GetComponent<Text>().text) - 1;
 			if (num < 1)
 			{
 				num = 1;
@@ -698,7 +699,6 @@ public class ScoreInput : MonoBehaviour {
 	//右
 	public void OnClickPuttRight(int index)
 	{
-		RoundData.ScoreInputFlg[index, RoundScore.Hole] = OwnerData.MemberID;
 		if (RoundData.Putt[index, RoundScore.Hole] <= 0)
 		{
 			try

@@ -640,14 +640,14 @@ public class RoundInfo : MonoBehaviour
             RoundData.CourseDetail.Add(data);
             if (data["course_id"].ToString() == RoundData.OutCourseID
                 && data["tee_id"].ToString() == tid
-                && data["green_id"].ToString() == greenID) {
+                && data["green_id"].ToString() == RoundData.GreenID) {
                 for (int idx = 0; idx < 9; ++idx) {
                     outDist[idx] = int.Parse(data["yds" + (idx + 1).ToString()].ToString());
                 }
             }
             if (data["course_id"].ToString() == RoundData.InCourseID
                 && data["tee_id"].ToString() == tid
-                && data["green_id"].ToString() == greenID) {
+                && data["green_id"].ToString() == RoundData.GreenID) {
                 for (int idx = 0; idx < 9; ++idx) {
                     inDist[idx] = int.Parse(data["yds" + (idx + 1).ToString()].ToString());
                 }

@@ -82,6 +82,18 @@ namespace GolfServer
 				["v2RoundEnd/holeoutRound"] = HoleoutRound,
 				["v2RoundEnd/setOpenEventScore"] = SetOpenEventScore,
 				["v2Image/getScoreImage"] = GetScoreImage,
+				["v2History/listHistory"] = ListHistory,
+				["v2History/getStats"] = GetStats,
+				["v2History/deleteHistory"] = DeleteHistory,
+				["v2Memo/inputRoundMemo"] = InputRoundMemo,
+				["v2Lbdrnear/listLeaderboard"] = ListLeaderboard,
+				["v2Lbdrnear/listAllLeaderboard"] = ListAllLeaderboard,
+				["v2Drcon/listDriveContest"] = r => ListContest(r, "drcon"),
+				["v2Nearpin/listNearPin"] = r => ListContest(r, "near"),
+				["v2Drcon/inputDriveContest"] = r => InputContest(r, "drcon"),
+				["v2Nearpin/inputNearPin"] = r => InputContest(r, "near"),
+				["v2Drcon/deleteDriveContest"] = r => DeleteContest(r, "drcon"),
+				["v2Nearpin/deleteNearPin"] = r => DeleteContest(r, "near"),
 			};
 		}
 

@@ -118,7 +118,7 @@ namespace GolfServer
 				"event_pass", e.EventPass, "event_name", e.EventName, "mk_mem_name", MkMemName(e), "info", e.Info,
 				"play_date", mine.PlayDate, "weather_class", r.WeatherClass, "wind_class", r.WindClass, "event_mode", r.EventMode,
 				"event_start", e.EventStart, "event_end", e.EventEnd, "out_course_id", mine.OutCourseId, "in_course_id", mine.InCourseId,
-				"start_hole", mine.StartHole, "green_id", mine.GreenId, "drnear_list", r.DrNear, "group_list", GroupList(e));
+				"start_hole", mine.StartHole, "green_id", mine.GreenId, "drnear_list", r.DrNear, "group_list", GroupList(e), "memo", MemoOf(r, m));
 		}
 
 		object GetMember(Request req)
@@ -171,9 +171,9 @@ namespace GolfServer
 				}
 			}
 			if (course.Count == 0) throw new Fail(406);
-			var none = new List<object>();  // map data: none until the navi issue
-			return Ok("message", "", "course", course, "course_detail", detail, "coordinate_no", "0", "location", none,
-				"location_detail", none, "file", none, "advice", none, "regist_type", m.RegistType.ToString());
+			var res = Ok("message", "", "course", course, "course_detail", detail, "regist_type", m.RegistType.ToString());
+			AddMapData(res, id);  // coordinate_no, location, location_detail, file, advice (ApiMap.cs)
+			return res;
 		}
 
 		static List<object[]> Query(SqliteConnection conn, string sql, long id)

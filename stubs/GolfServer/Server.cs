@@ -15,10 +15,12 @@
 //   v2System/getValue              form  tag "version" -> app version; tag "support" -> notice texts
 //   v2RoundList/listRound          form  news text, the member's rounds (list_type 0 made, 1 invited; ApiRound.cs), regist_type
 //   v2RoundSet/inputRound          JSON  new round of one group "A" and its members -> compe_seq, group_id (ApiRound.cs)
-//   v2RoundSet/getRound            form  the round: its event's code/pass/name, creator, info, groups; its setup, drnear_list
+//   v2RoundSet/getRound            form  the round: its event's code/pass/name, creator, info, groups; its setup, drnear_list, memo
 //   v2RoundSet/getMember           JSON  the group's members (del_flg, play_start, sort_seq)
 //   v2RoundEnd/abortRound          JSON  takes the round off the member's lists (an invitation declined leaves the group)
-//   v2GolfData/getGolfData         JSON/form  pars, handicaps, dnc per course; yards per course, green, tee; regist_type
+//   v2GolfData/getGolfData         JSON/form  pars, handicaps, dnc per course; yards per course, green, tee; regist_type;
+//                                  map data of a course with a map: coordinate_no, location, location_detail, file, advice (ApiMap.cs)
+//   img/golf/{id}/{file}           GET   a hole's map picture (bytes XOR 147) of the course's map; else 404 (ApiMap.cs)
 //   v2Clubset/getClubSet           form/JSON  the member's bag, else the default bag
 //   v2Clubset/inputClubSet         JSON  replaces the member's bag
 //   v2Purchase/androidReceiptCheck JSON  purchase state
@@ -40,6 +42,16 @@
 //   v2RoundEnd/holeoutRound        JSON  the round is finished for the member: off its lists, kept for history
 //   v2RoundEnd/setOpenEventScore   JSON  marks the member's finished round as entered in its event
 //   v2Image/getScoreImage          JSON  a blank PNG, 1x2 with the stats (option 1): the card renderer is not rebuilt
+//   v2History/listHistory          form  the member's finished rounds of the period/golf course, 101 from offset, by date or score (ApiHistory.cs)
+//   v2History/getStats             form  the member's averages and everyone's (average_all); result 202 unpaid
+//   v2History/deleteHistory        form  takes the finished round off the member's history
+//   v2Memo/inputRoundMemo          JSON  keeps the member's memo of the round (getRound's memo); result 202 unpaid
+//   v2Lbdrnear/listLeaderboard     form  the event's players (rounds in play or finished) by score to par, holes played (ApiBoard.cs)
+//   v2Lbdrnear/listAllLeaderboard  form  the players of the finished rounds on golf_course_id's out/in courses by gross
+//   v2Drcon/listDriveContest       form  the event's drive records per course and hole, longest first
+//   v2Nearpin/listNearPin          form  the event's near-pin records per course and hole, nearest first
+//   v2Drcon/inputDriveContest      form  the round's record of the hole (a new one replaces it); same for v2Nearpin/inputNearPin
+//   v2Drcon/deleteDriveContest     form  deletes the round's record of the hole (406 if none); same for v2Nearpin/deleteNearPin
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -154,6 +166,7 @@ namespace GolfServer
 				Match db = Regex.Match(path, @"^dat/golfdata(\d+)\.db$");
 				if (routes.TryGetValue(path, out handler)) { lock (gate) res = handler(req); }
 				else if (db.Success && db.Groups[1].Value == GolfDbVersion.ToString()) res = courseDb;
+				else if (Regex.IsMatch(path, @"^img/golf/\d+/[^/]+$")) res = MapImage(path.Split('/')[2], path.Split('/')[3]);
 				else throw new Fail(404);
 			}
 			catch (Fail e) { status = e.Status; res = new Dictionary<string, object> { ["result"] = -1, ["message"] = "error " + status }; }

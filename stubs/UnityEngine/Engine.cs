@@ -34,7 +34,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				return WWW.inFlight > 0 || pendingScene != null || destroyQueue.Count > 0 || invokes.Count > 0
+				return WWW.inFlight > 0 || WWW.madeThisFrame || pendingScene != null || destroyQueue.Count > 0 || invokes.Count > 0
 					|| coroutines.Any(c => c.waitFor is WaitForSeconds || c.waitFor is WWW || c.waitFor is Coroutine);
 			}
 		}
@@ -64,6 +64,7 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
+			WWW.madeThisFrame = false;
 			foreach (MonoBehaviour m in Scripts()) if (m.awoken && !m.started) { m.started = true; Call(m, "Start"); }
 			foreach (MonoBehaviour m in Scripts()) Call(m, "FixedUpdate");
 			foreach (MonoBehaviour m in Scripts()) Call(m, "Update");

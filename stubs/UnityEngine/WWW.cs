@@ -23,6 +23,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
 		internal static int inFlight;
+		internal static bool madeThisFrame;  // a request answered within its frame still leaves its caller something to do
 		internal static readonly object gate = new object();
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
@@ -48,6 +49,7 @@ namespace UnityEngine
 		{
 			this.url = url;
 			Interlocked.Increment(ref inFlight);
+			madeThisFrame = true;
 			Task.Run(() => Run(postData, headers));
 		}
 

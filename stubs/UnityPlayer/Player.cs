@@ -80,6 +80,14 @@ public class Player
 					GameObject.Find(s[0]).GetComponent<InputField>().text = s.Length > 1 ? s[1] : "";
 					break;
 				}
+			case "scroll":
+				{
+					// scroll LIST Y: the scroll view's content LIST moved to offset Y, as a swipe over the list leaves it
+					string[] s = rest.Split(' ');
+					Transform t = GameObject.Find(s[0]).transform;
+					t.localPosition = new Vector3(t.localPosition.x, F(s[1]), t.localPosition.z);
+					break;
+				}
 			case "show": Show(); return true;
 			case "load": Engine.LoadScene(rest); break;
 			case "popup":

@@ -67,7 +67,9 @@ public static class Scenes
 					{
 						string[] call = w[2].Split(' ', 2), target = call[0].Split('.');
 						GameObject receiver = GameObject.Find(target[0]);
-						((UnityEvent)Field(w[1], out Component owner).GetValue(owner)).AddListener(() => receiver.SendMessage(target[1], call.Length > 1 ? call[1] : null));
+						UnityAction send = () => receiver.SendMessage(target[1], call.Length > 1 ? call[1] : null);
+						object ev = Field(w[1], out Component owner).GetValue(owner);
+						if (ev is UnityEvent<string> changed) changed.AddListener(_ => send()); else ((UnityEvent)ev).AddListener(send);  // e.g. InputField.onValueChanged
 						break;
 					}
 				case "set":

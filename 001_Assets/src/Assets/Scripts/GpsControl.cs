@@ -142,7 +142,7 @@ public class GpsControl : MonoBehaviour
 	}
 	
 	// デストラクタっぽいもん
-	void Destroy()
+	void OnDestroy()
 	{
 		StopGps();
 	}

@@ -410,7 +410,7 @@ public class RoundMemo : MonoBehaviour {
 	}
 	
 	public void OnValueChange(){
-		if ((m_changeFlag == false) && (s_strSaveMemo.Length != m_objInput.text.Length)) {
+		if ((m_changeFlag == false) && (s_strSaveMemo != m_objInput.text)) {
 			
 			m_changeFlag = true;
 			

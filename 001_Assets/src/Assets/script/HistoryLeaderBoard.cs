@@ -205,7 +205,7 @@ public class HistoryLeaderBoard : MonoBehaviour {
 		m_myScore = HistoryRound.Score;
 		m_strMyScore = "---";
 		m_strMyGross = "---";
-		m_myTeeId = 0;
+		m_myTeeId = 1;	// 自分の行が無い時はティー1の画像
 
 
 		m_modeNum = MODE_GROSS;

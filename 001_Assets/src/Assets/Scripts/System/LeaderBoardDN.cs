@@ -1694,7 +1694,7 @@ public class LeaderBoardDN : MonoBehaviour
 
     private void GoGross()
     {
-        Shutter.ChangeScene("Leaderboard");
+        Shutter.ChangeScene("LeaderBoard");
     }
 
     /// <summary>

@@ -361,11 +361,11 @@ public class LeaderBoardRanking : MonoBehaviour {
 		} else if(myViewRank < 49) {
 			myViewRank = 0;
 			end = 99;
-		} else if(end + 49 > leaderBoardList.Count) {
+		} else if(myViewRank + 50 > leaderBoardList.Count) {
 			end = leaderBoardList.Count;
 			myViewRank = end - 99;
 		} else {
-			myViewRank += 49;
+			myViewRank -= 49;
 			end = myViewRank + 99;
 		}
 

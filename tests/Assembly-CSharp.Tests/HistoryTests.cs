@@ -1,0 +1,192 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace AppTests
+{
+	/// <summary>Round history: the list (HistoryList), stats, a past round (HistoryRound) with its score card, deletion and edit,
+	/// the round memo (RoundMemo) and the per-hole map view (HistoryNavi); from Splash, as the player runs it.</summary>
+	public class HistoryTests : IDisposable
+	{
+		readonly GolfServer.Server server = new GolfServer.Server(0);
+		static readonly string Today = DateTime.Today.ToString("yyyy-MM-dd");
+
+		public HistoryTests() { server.Log = TextWriter.Null; server.Start(); }
+		public void Dispose() { server.Dispose(); }
+
+		/// <summary>On RoundScore: row 0 plays all 18 holes at par + <paramref name="over"/> (2 putts), then saves and ends: left on Top.</summary>
+		public static void PlayAndEnd(App app, int over)
+		{
+			app.Run("send RoundScore OnClickInputScore");
+			for (int h = 0; h < 18; h++) app.Run("send ScoreInput OnClickScore " + (over + 1), "send ScoreInput OnClickHoleRight");
+			app.Run("send ScoreInput OnClickEnter", "send RoundScore OnClickSaveAndEnd", "popup yes", "popup ok");
+			Assert.Equal("Top", app.Scene);
+		}
+
+		/// <summary>山田 plays 春の会 at しおさい at par (with the guest 鈴木, whose strokes are left out), then 秋の会 at ひばり
+		/// in bogeys: left on Top with two finished rounds.</summary>
+		public static App TwoRounds(GolfServer.Server server)
+		{
+			App app = ScoreTests.StartRound(server, "山田", "春の会", "しおさい", "鈴木");
+			PlayAndEnd(app, 0);
+			app.Run("send Top OnClickRound", "send RoundSelect OnClickCreate", "click CreateButtonPrefub(Clone)", "send RoundCreate OnClickName", "type 秋の会",
+				"send RoundCreate OnClickGolfCourse", "set SearchBar ひばり", "send GolfCourseSelect OnClickSearch", "click lightGrayButton(Clone)",
+				"send GolfCourseSet OnClickEnter", "click Next_Button", "send CourseSetting OnClickNext", "popup cancel", "send MemberSetting OnClickEnter",
+				"popup yes", "click Next_Button");
+			PlayAndEnd(app, 1);
+			return app;
+		}
+
+		/// <summary>The device's app again, its store now holding a paid membership (the purchase goes through androidPurchase).</summary>
+		static App Paid(GolfServer.Server server, App app)
+		{
+			string dir = app.DataDir;
+			app.Dispose();
+			App paid = new App(server, dir, purchase: true);
+			Assert.Equal(false, paid.Static("OwnerData", "NonBillingFlg"));
+			return paid;
+		}
+
+		/// <summary>The texts of each history row (ScoreText .. CourseText) as the player shows them, joined by spaces.</summary>
+		static string[] Rows(string show)
+		{
+			return Regex.Matches(show.Replace("\r", ""), @"ListButtonPrefub\(Clone\)  Button\n((?:      .*\n){6})")
+				.Select(m => string.Join(" ", Regex.Matches(m.Groups[1].Value, "Text \"(.*)\"").Select(t => t.Groups[1].Value))).ToArray();
+		}
+
+		[Fact]
+		public void HistoryListsRoundsLatestFirstSortsByScoreAndFiltersByGolfCourse()
+		{
+			using (App app = TwoRounds(server))
+			{
+				string autumn = "90 36 " + Today + " 秋の会 ひばり高原ゴ… OUT×IN", spring = "72 36 " + Today + " 春の会 しおさいベイ… OUT×IN";
+				Assert.Equal(new[] { autumn, spring }, Rows(app.Run("send Top OnClickRoundHistory", "show")));
+				Assert.Equal(new[] { spring, autumn }, Rows(app.Run("send HistoryList OnClickSortScoreButton", "show")));
+				string filtered = app.Run("send HistoryList OnClickGolfCourse", "set SearchBar ひばり", "send GolfCourseSelect OnClickSearch",
+					"click lightGrayButton(Clone)", "show");
+				Assert.Equal(new[] { autumn }, Rows(filtered));
+				Assert.Contains("GolfCourse_Button\n  Text  Text \"ひばり高原ゴ…\"", filtered.Replace("\r", ""));
+				Assert.Empty(app.Errors);
+			}
+		}
+
+		[Fact]
+		public void StatsAskAFreeMemberToJoinAndShowAPaidMembersAverages()
+		{
+			App app = TwoRounds(server);
+			app.Run("send Top OnClickRoundHistory", "send HistoryList OnClickStatsTab");
+			Assert.Contains("有料会員登録が必要です", app.Popup);
+			app.Run("popup yes");
+			Assert.Equal("MemberEntryiPhone", app.Scene);
+			using (App paid = Paid(server, app))
+			{
+				string stats = paid.Run("send Top OnClickRoundHistory", "send HistoryList OnClickStatsTab", "show").Replace("\r", "");
+				Assert.DoesNotContain("Score_Panel", stats);
+				// 72 and 90: par-on on every hole of the first (par in 2 putts), on none of the second
+				foreach (string s in new[] { "Round\n      Player  Text \"2\"", "BestScore\n      Player  Text \"72\"", "Average\n      Player  Text \"81.0\"",
+					"Handi\n      Player  Text \"7.2\"", "Par_On\n      Player  Text \"50%\"", "Par_Keep\n      Player  Text \"50%\"", "Pat\n      Player  Text \"2.00\"",
+					"Average\n      Player  Text \"81.0\"\n      Course  Text \"81.0\"" })
+					Assert.Contains(s, stats);
+				Assert.Empty(paid.Errors);
+			}
+		}
+
+		[Fact]
+		public void PastRoundShowsItsSummaryAndScoreCardAndIsDeleted()
+		{
+			using (App app = TwoRounds(server))
+			{
+				string round = app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 2", "show");
+				foreach (string s in new[] { "Score_Text  Text \"72\"", "Putt_Text  Text \"36\"", "Date_Text  Text \"" + Today, "Event_Text  Text \"春の会\"",
+					"Links_Text  Text \"しおさいベイ…\"", "Course_Text  Text \"OUT×IN\"" })
+					Assert.Contains(s, round);
+				string card = app.Run("send HistoryRound OnClickScoreButton", "show"); File.WriteAllText("/tmp/hist/t_card.txt", card);
+				Assert.Equal("ScoreCard", app.Scene);
+				foreach (string s in new[] { "NameText0  Text \"山田\"", "TotalScoreText0  Text \"72\"", "NameText1  Text \"鈴木\"", "TotalScoreText1  Text \"\"" })
+					Assert.Contains(s, card);
+				app.Run("send ScoreCard OnClickReturn", "send HistoryRound OnClickDeleteButton");
+				Assert.Contains("このラウンド履歴を削除します。", app.Popup);
+				string list = app.Run("popup yes", "show");
+				Assert.Equal("HistoryList", app.Scene);
+				Assert.Equal(new[] { "90 36 " + Today + " 秋の会 ひばり高原ゴ… OUT×IN" }, Rows(list));
+				Assert.Empty(app.Errors);
+			}
+		}
+
+		[Fact]
+		public void RoundEditSavesChangedStrokesAndAClearedScoreStepsDownToOne()
+		{
+			using (App app = TwoRounds(server))
+			{
+				app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 2", "send HistoryRound OnClickRoundEditButton");
+				Assert.Contains("EditText  Text \"終了\"", app.Run("show"));
+				// 鈴木 has no strokes at hole 1: turning away and back clears it, and its first choice reads クリア
+				Assert.Contains("ScoreText10  Text \"クリア\"", app.Run("send RoundScore OnClickInputScore", "send ScoreInput OnClickHoleRight", "send ScoreInput OnClickHoleLeft", "show" ).Replace("","") + File.ReadAllText("/dev/null"));
+				string hole = app.Run("send ScoreInput OnClickScoreLeft 1", "send ScoreInput OnClickScore 0", "send ScoreInput OnClickEnter", "show");
+				Assert.Contains("ScoreText0  Text \"4\"", hole);
+				Assert.Contains("ScoreText1  Text \"1\"", hole);
+				app.Run("send RoundScore OnClickSimulationEnd");
+				Assert.Contains("ラウンド編集を保存して終了しますか？", app.Popup);
+				Assert.Contains("Score_Text  Text \"71\"", app.Run("popup yes", "popup ok", "show"));
+				Assert.Equal("HistoryRound", app.Scene);
+				Assert.StartsWith("71 36 ", Rows(app.Run("send HistoryRound OnClickReturnButton", "show"))[1]);
+				Assert.Empty(app.Errors);
+			}
+		}
+
+		[Fact]
+		public void MemoIsForPaidMembersAndIsSavedToTheRound()
+		{
+			App app = TwoRounds(server);
+			app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton");
+			Assert.Contains("有料会員登録が必要です", app.Popup);
+			using (App paid = Paid(server, app))
+			{
+				paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton");
+				Assert.Equal("RoundMemo", paid.Scene);
+				string mm = paid.Run("set InputField 8番でOB", "show"); File.WriteAllText("/tmp/hist/t_memo.txt", mm); Assert.Contains("Billboard_Text  Text \"メモ *\"", mm);
+				paid.Run("send RoundMemo OnClickSaveButton");
+				Assert.Equal("HistoryRound", paid.Scene);
+			}
+			using (App again = new App(server, app.DataDir))
+			{
+				string memo = again.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton", "show");
+				Assert.Contains("InputField  InputField \"8番でOB\"", memo);
+				Assert.Contains("Billboard_Text  Text \"メモ  \"", memo);
+			}
+		}
+
+		[Fact]
+		public void NextHundredRowLoadsTheRoundsPastTheFirstHundred()
+		{
+			using (App app = StartTests.Register(server, "田中", "たな"))
+			{
+				// 101 rounds held out through the server's own paths (as other devices' rounds would be)
+				string memNo = (string)app.Static("OwnerData", "MemberID"), device = (string)app.AppType("Util").GetMethod("GetDeviceID").Invoke(null, null);
+				using (var http = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + server.Port + "/") })
+				{
+					Func<string, object, JsonElement> post = (path, body) => JsonDocument.Parse(http.PostAsync(path, new StringContent(JsonSerializer.Serialize(body),
+						Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result).RootElement;
+					for (int i = 1; i <= 101; i++)
+					{
+						string compe = post("v2RoundSet/inputRound", new { mem_no = memNo, device_id = device, golf_course_id = "1002", out_course_id = "1",
+							in_course_id = "2", compe_name = "練習" + i, play_date = Today, member_list = new[] { new { mem_no = memNo, mem_name = "田中", tee_id = "100222" } } })
+							.GetProperty("compe_seq").GetString();
+						post("v2RoundEnd/holeoutRound", new { mem_no = memNo, device_id = device, compe_seq = compe, group_id = "A" });
+					}
+				}
+				string[] first = Rows(app.Run("send Top OnClickRoundHistory", "scroll ListPanel 11500", "show"));
+				Assert.Contains("    次の100件 ", first);
+				Assert.Contains("0 -- " + Today + " 練習2 しおさいベイ… OUT×IN", first);
+				Assert.DoesNotContain(first, r => r.Contains("練習1 "));
+				Assert.Contains("0 -- " + Today + " 練習1 しおさいベイ… OUT×IN", Rows(app.Run("click ListButtonPrefub(Clone) 1", "show")));
+				Assert.Empty(app.Errors);
+			}
+		}
+	}
+}

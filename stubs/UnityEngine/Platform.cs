@@ -208,7 +208,13 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-		public static T Load<T>(string path) where T : Object, new() { return new T { name = path }; }
+		/// <summary>An asset: a blank one named after its path (a prefab is kept out of the scene, as assets are).</summary>
+		public static T Load<T>(string path) where T : Object, new()
+		{
+			T asset = new T { name = path };
+			if (asset is GameObject g) Engine.roots.Remove(g);
+			return asset;
+		}
 	}
 	public class AsyncOperation : YieldInstruction { public bool isDone { get { return true; } } }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -28,11 +29,13 @@ namespace AppTests
 			Assert.Equal("Top", app.Scene);
 		}
 
-		/// <summary>山田 plays 春の会 at しおさい at par (with the guest 鈴木, whose strokes are left out), then 秋の会 at ひばり
-		/// in bogeys: left on Top with two finished rounds.</summary>
+		/// <summary>山田 plays 春の会 at しおさい at par (with the guest 鈴木, whose strokes at hole 1 are entered and cleared, the
+		/// others left out), then 秋の会 at ひばり in bogeys: left on Top with two finished rounds.</summary>
 		public static App TwoRounds(GolfServer.Server server)
 		{
 			App app = ScoreTests.StartRound(server, "山田", "春の会", "しおさい", "鈴木");
+			app.Run("send RoundScore OnClickInputScore");
+			app.Run(Enumerable.Repeat("send ScoreInput OnClickScoreLeft 1", 4).Append("send ScoreInput OnClickEnter").ToArray());  // 3, 2, 1, クリア
 			PlayAndEnd(app, 0);
 			app.Run("send Top OnClickRound", "send RoundSelect OnClickCreate", "click CreateButtonPrefub(Clone)", "send RoundCreate OnClickName", "type 秋の会",
 				"send RoundCreate OnClickGolfCourse", "set SearchBar ひばり", "send GolfCourseSelect OnClickSearch", "click lightGrayButton(Clone)",
@@ -50,6 +53,17 @@ namespace AppTests
 			App paid = new App(server, dir, purchase: true);
 			Assert.Equal(false, paid.Static("OwnerData", "NonBillingFlg"));
 			return paid;
+		}
+
+		/// <summary>Posts JSON to the server as the member's device would.</summary>
+		static JsonElement Post(GolfServer.Server server, App app, string path, object body)
+		{
+			var d = JsonSerializer.Deserialize<Dictionary<string, object>>(JsonSerializer.Serialize(body));
+			d["mem_no"] = app.Static("OwnerData", "MemberID");
+			d["device_id"] = app.AppType("Util").GetMethod("GetDeviceID").Invoke(null, null);
+			using (var http = new HttpClient())
+				return JsonDocument.Parse(http.PostAsync("http://127.0.0.1:" + server.Port + "/" + path, new StringContent(JsonSerializer.Serialize(d), Encoding.UTF8,
+					"application/json")).Result.Content.ReadAsStringAsync().Result).RootElement;
 		}
 
 		/// <summary>The texts of each history row (ScoreText .. CourseText) as the player shows them, joined by spaces.</summary>
@@ -105,11 +119,13 @@ namespace AppTests
 				foreach (string s in new[] { "Score_Text  Text \"72\"", "Putt_Text  Text \"36\"", "Date_Text  Text \"" + Today, "Event_Text  Text \"春の会\"",
 					"Links_Text  Text \"しおさいベイ…\"", "Course_Text  Text \"OUT×IN\"" })
 					Assert.Contains(s, round);
-				string card = app.Run("send HistoryRound OnClickScoreButton", "show"); File.WriteAllText("/tmp/hist/t_card.txt", card);
+				string card = app.Run("send HistoryRound OnClickScoreButton", "show");
 				Assert.Equal("ScoreCard", app.Scene);
-				foreach (string s in new[] { "NameText0  Text \"山田\"", "TotalScoreText0  Text \"72\"", "NameText1  Text \"鈴木\"", "TotalScoreText1  Text \"\"" })
+				foreach (string s in new[] { "NameText0  Text \"山田\"", "TotalScoreText0  Text \"72\"", "NameText1  Text \"鈴木\"", "TotalScoreText1  Text \"0\"" })
 					Assert.Contains(s, card);
-				app.Run("send ScoreCard OnClickReturn", "send HistoryRound OnClickDeleteButton");
+				app.Run("send ScoreCard OnClickReturn", "send HistoryRound OnClickMapButton");
+				Assert.Contains("有料会員登録が必要です", app.Popup);  // the map history is for paid members
+				app.Run("popup cancel", "send HistoryRound OnClickDeleteButton");
 				Assert.Contains("このラウンド履歴を削除します。", app.Popup);
 				string list = app.Run("popup yes", "show");
 				Assert.Equal("HistoryList", app.Scene);
@@ -125,8 +141,7 @@ namespace AppTests
 			{
 				app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 2", "send HistoryRound OnClickRoundEditButton");
 				Assert.Contains("EditText  Text \"終了\"", app.Run("show"));
-				// 鈴木 has no strokes at hole 1: turning away and back clears it, and its first choice reads クリア
-				Assert.Contains("ScoreText10  Text \"クリア\"", app.Run("send RoundScore OnClickInputScore", "send ScoreInput OnClickHoleRight", "send ScoreInput OnClickHoleLeft", "show" ).Replace("","") + File.ReadAllText("/dev/null"));
+				Assert.Contains("ScoreText10  Text \"クリア\"", app.Run("send RoundScore OnClickInputScore", "show"));  // 鈴木's cleared hole 1
 				string hole = app.Run("send ScoreInput OnClickScoreLeft 1", "send ScoreInput OnClickScore 0", "send ScoreInput OnClickEnter", "show");
 				Assert.Contains("ScoreText0  Text \"4\"", hole);
 				Assert.Contains("ScoreText1  Text \"1\"", hole);
@@ -134,7 +149,7 @@ namespace AppTests
 				Assert.Contains("ラウンド編集を保存して終了しますか？", app.Popup);
 				Assert.Contains("Score_Text  Text \"71\"", app.Run("popup yes", "popup ok", "show"));
 				Assert.Equal("HistoryRound", app.Scene);
-				Assert.StartsWith("71 36 ", Rows(app.Run("send HistoryRound OnClickReturnButton", "show"))[1]);
+				Assert.Contains("71 36 " + Today + " 春の会 しおさいベイ… OUT×IN", Rows(app.Run("send HistoryRound OnClickReturnButton", "show")));
 				Assert.Empty(app.Errors);
 			}
 		}
@@ -149,15 +164,64 @@ namespace AppTests
 			{
 				paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton");
 				Assert.Equal("RoundMemo", paid.Scene);
-				string mm = paid.Run("set InputField 8番でOB", "show"); File.WriteAllText("/tmp/hist/t_memo.txt", mm); Assert.Contains("Billboard_Text  Text \"メモ *\"", mm);
+				Assert.Contains("Billboard_Text  Text \"メモ *\"", paid.Run("set InputField 8番でOB", "show"));
 				paid.Run("send RoundMemo OnClickSaveButton");
 				Assert.Equal("HistoryRound", paid.Scene);
 			}
-			using (App again = new App(server, app.DataDir))
+			using (App again = new App(server, app.DataDir, purchase: true))
 			{
 				string memo = again.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton", "show");
 				Assert.Contains("InputField  InputField \"8番でOB\"", memo);
 				Assert.Contains("Billboard_Text  Text \"メモ  \"", memo);
+			}
+		}
+
+		[Fact]
+		public void MemoKeepsSixteenLinesAndAnUnsavedEditOfTheSameLengthAsksFirst()
+		{
+			App app = ScoreTests.StartRound(server, "山田", "春の会", "しおさい");
+			PlayAndEnd(app, 0);
+			string kept = string.Join("\n", Enumerable.Range(1, 16)), edited = kept.Replace("16", "61");
+			using (App paid = Paid(server, app))
+			{
+				string memo = paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton",
+					"set InputField " + string.Join("\n", Enumerable.Range(1, 20)), "show");
+				Assert.Contains("Text  Text \"" + kept.Replace("\n", "\\n") + "\"", memo);
+				paid.Run("send RoundMemo OnClickSaveButton", "send HistoryRound OnClickMemoButton");
+				Assert.Contains("Billboard_Text  Text \"メモ *\"", paid.Run("set InputField " + edited, "show"));
+				paid.Run("send RoundMemo OnClickReturnButton");
+				Assert.Contains("変更を保存せずにメモを終了しますか？", paid.Popup);
+				paid.Run("popup cancel", "send RoundMemo OnClickSaveButton");
+				Assert.Equal("HistoryRound", paid.Scene);
+			}
+			using (App again = new App(server, app.DataDir, purchase: true))
+				Assert.Contains("Text  Text \"" + edited.Replace("\n", "\\n") + "\"",
+					again.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton", "show"));
+		}
+
+		[Fact]
+		public void MapHistoryShowsAPaidMemberEachHolesStatsAndASwipeTurnsTheHole()
+		{
+			App app = ScoreTests.StartRound(server, "山田", "春の会", "みどり野");
+			string compe = (string)app.Static("RoundData", "CompeSeq");
+			app.Run("send MenuButton OnClickNavi", "send Navi OnClickBunkerButton", "send Navi OnClickObButton", "send Navi OnClickPenaButton", "send Navi OnClickScore");
+			PlayAndEnd(app, 0);
+			// hole 1's tee shot as the navi's shot points would send it (TeeShotSelect, which picks the club, has no script here)
+			Post(server, app, "v2RoundScore/inputScore", new { compe_seq = compe, group_id = "A", member_list = new[] { new { mem_no = app.Static("OwnerData", "MemberID"),
+				score_list = new Dictionary<string, object> { ["1"] = new { tee_off_club_class = "1", fair_class = "20", dr_yds = "245" } } } } });
+			using (App paid = Paid(server, app))
+			{
+				string hole1 = paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMapButton", "show");
+				Assert.Equal("HistoryNavi", paid.Scene);
+				foreach (string s in new[] { "HoleNum_Text  Text \"1\"", "Driving_Text  Text \"245\"", "Score_Text  Text \"5\"", "Putt_Text  Text \"2\"",
+					"TeeShot_Text  Text \"1W\"", "Fairway_Text  Text \"◎\"", "ParOn_Text  Text \"◎\"", "SandSave_Text  Text \"×\"", "Penalty_Text  Text \"1\"", "OB_Text  Text \"1\"" })
+					Assert.Contains(s, hole1);
+				string hole2 = paid.Run("drag 480 900 560 900", "show");
+				foreach (string s in new[] { "HoleNum_Text  Text \"2\"", "Score_Text  Text \"3\"", "TeeShot_Text  Text \"\"", "SandSave_Text  Text \"\"", "OB_Text  Text \"\"" })
+					Assert.Contains(s, hole2);
+				paid.Run("send HistoryNavi OnClickReturnButton");
+				Assert.Equal("HistoryRound", paid.Scene);
+				Assert.Empty(paid.Errors);
 			}
 		}
 
@@ -167,18 +231,12 @@ namespace AppTests
 			using (App app = StartTests.Register(server, "田中", "たな"))
 			{
 				// 101 rounds held out through the server's own paths (as other devices' rounds would be)
-				string memNo = (string)app.Static("OwnerData", "MemberID"), device = (string)app.AppType("Util").GetMethod("GetDeviceID").Invoke(null, null);
-				using (var http = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + server.Port + "/") })
+				for (int i = 1; i <= 101; i++)
 				{
-					Func<string, object, JsonElement> post = (path, body) => JsonDocument.Parse(http.PostAsync(path, new StringContent(JsonSerializer.Serialize(body),
-						Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result).RootElement;
-					for (int i = 1; i <= 101; i++)
-					{
-						string compe = post("v2RoundSet/inputRound", new { mem_no = memNo, device_id = device, golf_course_id = "1002", out_course_id = "1",
-							in_course_id = "2", compe_name = "練習" + i, play_date = Today, member_list = new[] { new { mem_no = memNo, mem_name = "田中", tee_id = "100222" } } })
-							.GetProperty("compe_seq").GetString();
-						post("v2RoundEnd/holeoutRound", new { mem_no = memNo, device_id = device, compe_seq = compe, group_id = "A" });
-					}
+					string compe = Post(server, app, "v2RoundSet/inputRound", new { golf_course_id = "1002", out_course_id = "1", in_course_id = "2", compe_name = "練習" + i,
+						play_date = Today, member_list = new[] { new { mem_no = app.Static("OwnerData", "MemberID"), mem_name = "田中", tee_id = "100222" } } })
+						.GetProperty("compe_seq").GetString();
+					Post(server, app, "v2RoundEnd/holeoutRound", new { compe_seq = compe, group_id = "A" });
 				}
 				string[] first = Rows(app.Run("send Top OnClickRoundHistory", "scroll ListPanel 11500", "show"));
 				Assert.Contains("    次の100件 ", first);

@@ -138,7 +138,7 @@ namespace AppTests
 				string stats = app.Run("send Navi OnClickPenaButton", "show");
 				Assert.Contains("PenaButton_Text  Text \"0\"", stats);  // past 5 it wraps to 0
 				Assert.Contains("ObButton_Text  Text \"2\"", stats);
-				Assert.Equal(true, ((bool[])app.Static("RoundData", "GuardBunkerFlg"))[0]);
+				Assert.True(((bool[])app.Static("RoundData", "GuardBunkerFlg"))[0]);
 				string hole2 = app.Run("drag 480 1000 560 1000", "show");
 				Assert.Contains("HoleNum_Text  Text \"2\"", hole2);
 				Assert.Contains("ParNum_Text  Text \"3\"", hole2);

@@ -88,6 +88,7 @@ namespace GolfServer
 				["v2Memo/inputRoundMemo"] = InputRoundMemo,
 				["v2Lbdrnear/listLeaderboard"] = ListLeaderboard,
 				["v2Lbdrnear/listAllLeaderboard"] = ListAllLeaderboard,
+				["v2Simulation/startSimulation"] = StartSimulation,
 				["v2Drcon/listDriveContest"] = r => ListContest(r, "drcon"),
 				["v2Nearpin/listNearPin"] = r => ListContest(r, "near"),
 				["v2Drcon/inputDriveContest"] = r => InputContest(r, "drcon"),

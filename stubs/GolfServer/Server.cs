@@ -48,6 +48,7 @@
 //   v2Memo/inputRoundMemo          JSON  keeps the member's memo of the round (getRound's memo); result 202 unpaid
 //   v2Lbdrnear/listLeaderboard     form  the event's players (rounds in play or finished) by score to par, holes played (ApiBoard.cs)
 //   v2Lbdrnear/listAllLeaderboard  form  the players of the finished rounds on golf_course_id's out/in courses by gross
+//   v2Simulation/startSimulation   JSON  a member starts a simulation on golf_course_id (406 unknown course; ApiSimulation.cs)
 //   v2Drcon/listDriveContest       form  the event's drive records per course and hole, longest first
 //   v2Nearpin/listNearPin          form  the event's near-pin records per course and hole, nearest first
 //   v2Drcon/inputDriveContest      form  the round's record of the hole (a new one replaces it); same for v2Nearpin/inputNearPin

@@ -1,7 +1,8 @@
 -- Stand-in for the app's back-end server (not rebuilt here): seed of the course database dat/golfdata{ver}.db.
 -- Tables and columns are the ones 001_Assets/src/scripts/Application/DBUtil.cs queries. Made-up courses.
--- Nine-hole course ids count from 1 within each golf course (HistoryRound uses course_id - 1 as the map's course number);
--- green and tee ids are unique over the whole database. tee_class 1 = the default tee; icon_class / 10 - 1 = the tee image index.
+-- Nine-hole course ids count from 1 within each golf course (HistoryRound uses course_id - 1 as the map's course number),
+-- and so do tee ids (HistoryLeaderBoard indexes its 9 tee images by tee_id - 1); green ids are unique over the whole database.
+-- tee_class 1 = the default tee; icon_class / 10 - 1 = the tee image index.
 
 CREATE TABLE ms_golf_course_ds (
 	golf_course_id INTEGER PRIMARY KEY, golf_course_name TEXT NOT NULL, golf_course_kana TEXT NOT NULL,
@@ -14,8 +15,8 @@ CREATE TABLE ms_green_ds (
 	golf_course_id INTEGER NOT NULL, green_id INTEGER PRIMARY KEY, green_name TEXT NOT NULL,
 	del_flg INTEGER NOT NULL DEFAULT 0);
 CREATE TABLE ms_tee_ds (
-	golf_course_id INTEGER NOT NULL, tee_id INTEGER PRIMARY KEY, tee_name TEXT NOT NULL, icon_class INTEGER NOT NULL,
-	sort_seq INTEGER NOT NULL, tee_class INTEGER NOT NULL DEFAULT 0, del_flg INTEGER NOT NULL DEFAULT 0);
+	golf_course_id INTEGER NOT NULL, tee_id INTEGER NOT NULL, tee_name TEXT NOT NULL, icon_class INTEGER NOT NULL,
+	sort_seq INTEGER NOT NULL, tee_class INTEGER NOT NULL DEFAULT 0, del_flg INTEGER NOT NULL DEFAULT 0, PRIMARY KEY (golf_course_id, tee_id));
 CREATE TABLE ms_course_detail_ds (
 	golf_course_id INTEGER NOT NULL, course_id INTEGER NOT NULL, green_id INTEGER NOT NULL, tee_id INTEGER NOT NULL,
 	yds_sum INTEGER NOT NULL, PRIMARY KEY (golf_course_id, course_id, green_id, tee_id));
@@ -39,14 +40,14 @@ INSERT INTO ms_green_ds VALUES
 	(1004, 100411, 'Aグリーン', 0);
 
 INSERT INTO ms_tee_ds VALUES
-	(1001, 100121, 'バック', 20, 1, 0, 0), (1001, 100122, 'レギュラー', 30, 2, 1, 0),
-	(1001, 100123, 'フロント', 40, 3, 0, 0), (1001, 100124, 'レディース', 50, 4, 0, 0),
-	(1002, 100221, 'バック', 20, 1, 0, 0), (1002, 100222, 'レギュラー', 30, 2, 1, 0),
-	(1002, 100224, 'レディース', 50, 3, 0, 0),
-	(1003, 100321, 'バック', 20, 1, 0, 0), (1003, 100322, 'レギュラー', 30, 2, 1, 0),
-	(1003, 100323, 'フロント', 40, 3, 0, 0),
-	(1004, 100421, 'バック', 20, 1, 0, 0), (1004, 100422, 'レギュラー', 30, 2, 1, 0),
-	(1004, 100423, 'フロント', 40, 3, 0, 0), (1004, 100424, 'レディース', 50, 4, 0, 0);
+	(1001, 1, 'バック', 20, 1, 0, 0), (1001, 2, 'レギュラー', 30, 2, 1, 0),
+	(1001, 3, 'フロント', 40, 3, 0, 0), (1001, 4, 'レディース', 50, 4, 0, 0),
+	(1002, 1, 'バック', 20, 1, 0, 0), (1002, 2, 'レギュラー', 30, 2, 1, 0),
+	(1002, 4, 'レディース', 50, 3, 0, 0),
+	(1003, 1, 'バック', 20, 1, 0, 0), (1003, 2, 'レギュラー', 30, 2, 1, 0),
+	(1003, 3, 'フロント', 40, 3, 0, 0),
+	(1004, 1, 'バック', 20, 1, 0, 0), (1004, 2, 'レギュラー', 30, 2, 1, 0),
+	(1004, 3, 'フロント', 40, 3, 0, 0), (1004, 4, 'レディース', 50, 4, 0, 0);
 
 -- Yards of each nine-hole course per green and tee: longer from the back tees, a little different per course and green.
 INSERT INTO ms_course_detail_ds

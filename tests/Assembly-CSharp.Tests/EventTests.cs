@@ -145,7 +145,7 @@ namespace AppTests
 					"type 鈴木", "send FriendEntry OnClickName", "send MemberSetting OnClickTeeSet 0", "click teeButtonPrefub(Clone) 3", "send MemberSetting OnClickReturn", "popup yes");
 				Assert.Contains("設定を変更しました。", app.Popup);
 				app.Run("popup ok", "send RoundSetting OnClickOtherPutt");
-				Assert.Equal(new[] { "100123", "鈴木" }, new[] { ((string[])app.Static("RoundData", "TeeID"))[0], ((string[])app.Static("RoundData", "MemberName"))[1] });  // as the server answered
+				Assert.Equal(new[] { "3", "鈴木" }, new[] { ((string[])app.Static("RoundData", "TeeID"))[0], ((string[])app.Static("RoundData", "MemberName"))[1] });  // as the server answered
 				Assert.Empty(app.Errors);
 			}
 			using (App again = new App(server, dir))

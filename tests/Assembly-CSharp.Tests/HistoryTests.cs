@@ -66,10 +66,12 @@ namespace AppTests
 					"application/json")).Result.Content.ReadAsStringAsync().Result).RootElement;
 		}
 
-		/// <summary>The texts of each history row (ScoreText .. CourseText) as the player shows them, joined by spaces.</summary>
-		static string[] Rows(string show)
+		/// <summary>The texts of each list row (a prefab's clone) as the player shows them, joined by spaces; only <paramref name="list"/>'s rows if given.</summary>
+		static string[] Rows(string show, string list = null)
 		{
-			return Regex.Matches(show.Replace("\r", ""), @"ListButtonPrefub\(Clone\)  Button\n((?:      .*\n){6})")
+			show = show.Replace("\r", "");
+			if (list != null) show = Regex.Match(show, "  " + list + @"\n((?:    .*\n)*)").Groups[1].Value;
+			return Regex.Matches(show, @"\(Clone\).*\n((?:      .*\n)+)")
 				.Select(m => string.Join(" ", Regex.Matches(m.Groups[1].Value, "Text \"(.*)\"").Select(t => t.Groups[1].Value))).ToArray();
 		}
 
@@ -135,6 +137,60 @@ namespace AppTests
 		}
 
 		[Fact]
+		public void PastRoundsLeaderboardShowsItsBoardItsContestsAndTheCourseRanking()
+		{
+			using (App app = ScoreTests.StartRound(server, "山田", "春の会", "しおさい", "鈴木"))
+			{
+				// hole 1 (par 5) made a drive hole and hole 2 (par 3) a near-pin hole during play; 鈴木 drives 230 yards at hole 1
+				app.Run("send MenuButton OnClickSetting", "send RoundSetting OnClickCourseSetting", "send CourseSetting OnClickDN", "send DrivingSet OnClickDN 0",
+					"send DrivingSet OnClickDN 1", "send DrivingSet OnClickEnter", "send CourseSetting OnClickReturn", "popup yes", "send MenuButton OnClickLeaderBoard",
+					"send LeaderBoard OnClickDracon", "send LeaderBoardDN OnClickMember 1", "send LeaderBoardDN OnClickDNInput", "type 230",
+					"send LeaderBoardDN OnClickInputDN", "send MenuButton OnClickScore");
+				PlayAndEnd(app, 0);
+				string board = app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickLeaderBoardButton", "show");
+				string[] gross = Rows(board, "Gross_ScrollList");
+				Assert.Equal(new[] { "1 山田 ±0 72", "2 鈴木 ±0 [S]" }, gross);
+				foreach (string s in new[] { "PlayerCount_Text  Text \"2\"", "Average_Text  Text \"±0\"", "MyDataBoard\n  Rank_Text  Text \"1\"" })
+					Assert.Contains(s, board.Replace("\r", ""));
+				string near = app.Run("send HistoryLeaderBoard OnClickNearPinButton", "show");
+				Assert.Empty(Rows(near, "DN_ScrollList"));
+				Assert.Contains("Hole1_Button  Button\n  Text  Text \"2\"", near.Replace("\r", ""));
+				string drive = app.Run("send HistoryLeaderBoard OnClickDrConButton", "show");
+				Assert.Equal(new[] { "1 鈴木 230" }, Rows(drive, "DN_ScrollList"));
+				Assert.Contains("Hole1_Button  Button\n  Text  Text \"1\"", drive.Replace("\r", ""));
+				Assert.Equal(gross, Rows(app.Run("send HistoryLeaderBoard OnClickGrossButton", "show"), "Gross_ScrollList"));  // not drawn twice
+				string ranking = app.Run("send HistoryLeaderBoard OnClickRankTab", "show");
+				Assert.Equal(new[] { "1 鈴木 ±0 0", "2 山田 ±0 72" }, Rows(ranking, "Ranking_ScrollList"));  // the guest's round counts with no strokes
+				Assert.Equal(gross, Rows(app.Run("send HistoryLeaderBoard OnClickEventTab", "show"), "Gross_ScrollList"));
+				app.Run("send HistoryLeaderBoard OnClickReturnButton");
+				Assert.Equal("HistoryRound", app.Scene);
+				Assert.Empty(app.Errors);
+			}
+		}
+
+		[Fact]
+		public void RankingTabOpensAfterTheBoardFailedToLoad()
+		{
+			using (App app = ScoreTests.StartRound(server, "山田", "春の会", "しおさい"))
+			{
+				PlayAndEnd(app, 0);
+				app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1");
+				// the leaderboard button, frame by frame, and the server out of reach once the board's screen is up
+				object round = app.Engine("GameObject").GetMethod("Find").Invoke(null, new object[] { "HistoryRound" });
+				round.GetType().GetMethod("SendMessage", new[] { typeof(string) }).Invoke(round, new object[] { "OnClickLeaderBoardButton" });
+				while (app.Scene != "HistoryLeaderBoard") app.Run("frames 1");
+				System.Reflection.PropertyInfo address = app.AppType("APIData").GetProperty("Address");
+				object online = address.GetValue(null);
+				address.SetValue(null, "127.0.0.1:1/");
+				Assert.Contains("通信エラーが発生しました。", app.Run("frames 100"));
+				address.SetValue(null, online);
+				Assert.Empty(Rows(app.Run("popup ok", "show"), "Gross_ScrollList"));  // no board, so no row of mine
+				Assert.Equal(new[] { "1 山田 ±0 72" }, Rows(app.Run("send HistoryLeaderBoard OnClickRankTab", "show"), "Ranking_ScrollList"));
+				Assert.Empty(app.Errors);
+			}
+		}
+
+		[Fact]
 		public void RoundEditSavesChangedStrokesAndAClearedScoreStepsDownToOne()
 		{
 			using (App app = TwoRounds(server))
@@ -155,48 +211,33 @@ namespace AppTests
 		}
 
 		[Fact]
-		public void MemoIsForPaidMembersAndIsSavedToTheRound()
-		{
-			App app = TwoRounds(server);
-			app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton");
-			Assert.Contains("有料会員登録が必要です", app.Popup);
-			using (App paid = Paid(server, app))
-			{
-				paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton");
-				Assert.Equal("RoundMemo", paid.Scene);
-				Assert.Contains("Billboard_Text  Text \"メモ *\"", paid.Run("set InputField 8番でOB", "show"));
-				paid.Run("send RoundMemo OnClickSaveButton");
-				Assert.Equal("HistoryRound", paid.Scene);
-			}
-			using (App again = new App(server, app.DataDir, purchase: true))
-			{
-				string memo = again.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton", "show");
-				Assert.Contains("InputField  InputField \"8番でOB\"", memo);
-				Assert.Contains("Billboard_Text  Text \"メモ  \"", memo);
-			}
-		}
-
-		[Fact]
-		public void MemoKeepsSixteenLinesAndAnUnsavedEditOfTheSameLengthAsksFirst()
+		public void MemoIsForPaidMembersKeepsSixteenLinesAndAnUnsavedSameLengthEditAsksFirst()
 		{
 			App app = ScoreTests.StartRound(server, "山田", "春の会", "しおさい");
 			PlayAndEnd(app, 0);
+			app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton");
+			Assert.Contains("有料会員登録が必要です", app.Popup);
 			string kept = string.Join("\n", Enumerable.Range(1, 16)), edited = kept.Replace("16", "61");
 			using (App paid = Paid(server, app))
 			{
 				string memo = paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton",
 					"set InputField " + string.Join("\n", Enumerable.Range(1, 20)), "show");
 				Assert.Contains("Text  Text \"" + kept.Replace("\n", "\\n") + "\"", memo);
+				Assert.Contains("Billboard_Text  Text \"メモ *\"", memo);
 				paid.Run("send RoundMemo OnClickSaveButton", "send HistoryRound OnClickMemoButton");
-				Assert.Contains("Billboard_Text  Text \"メモ *\"", paid.Run("set InputField " + edited, "show"));
+				Assert.Contains("Billboard_Text  Text \"メモ *\"", paid.Run("set InputField " + edited, "show"));  // as long as the saved memo, still a change
 				paid.Run("send RoundMemo OnClickReturnButton");
 				Assert.Contains("変更を保存せずにメモを終了しますか？", paid.Popup);
 				paid.Run("popup cancel", "send RoundMemo OnClickSaveButton");
 				Assert.Equal("HistoryRound", paid.Scene);
 			}
 			using (App again = new App(server, app.DataDir, purchase: true))
-				Assert.Contains("Text  Text \"" + edited.Replace("\n", "\\n") + "\"",
-					again.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton", "show"));
+			{
+				string memo = again.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton", "show");
+				Assert.Contains("Text  Text \"" + edited.Replace("\n", "\\n") + "\"", memo);  // from the server
+				Assert.Contains("Billboard_Text  Text \"メモ  \"", memo);
+				Assert.Empty(again.Errors);
+			}
 		}
 
 		[Fact]
@@ -234,7 +275,7 @@ namespace AppTests
 				for (int i = 1; i <= 101; i++)
 				{
 					string compe = Post(server, app, "v2RoundSet/inputRound", new { golf_course_id = "1002", out_course_id = "1", in_course_id = "2", compe_name = "練習" + i,
-						play_date = Today, member_list = new[] { new { mem_no = app.Static("OwnerData", "MemberID"), mem_name = "田中", tee_id = "100222" } } })
+						play_date = Today, member_list = new[] { new { mem_no = app.Static("OwnerData", "MemberID"), mem_name = "田中", tee_id = "2" } } })
 						.GetProperty("compe_seq").GetString();
 					Post(server, app, "v2RoundEnd/holeoutRound", new { compe_seq = compe, group_id = "A" });
 				}

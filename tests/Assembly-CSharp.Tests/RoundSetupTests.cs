@@ -142,7 +142,7 @@ namespace AppTests
 					"send MemberSetting OnClickPlayer 1", "click addButtonPrefub(Clone)", "send FriendEntry OnClickInput", "type 鈴木", "send FriendEntry OnClickName",
 					"send MemberSetting OnClickPlayer 2", "click addButtonPrefub(Clone)", "send FriendEntry OnClickIDInput", "type " + satoId, "send FriendEntry OnClickID",
 					"send MemberSetting OnClickTeeSet 1", "click teeButtonPrefub(Clone) 3");
-				Assert.Equal("100224", ((string[])app.Static("MemberSetting", "MemberTeeID"))[1]);  // 鈴木 plays from the ladies' tee
+				Assert.Equal("4", ((string[])app.Static("MemberSetting", "MemberTeeID"))[1]);  // 鈴木 plays from the ladies' tee
 				app.Run("send MemberSetting OnClickEnter", "popup yes");
 				Assert.Contains("招待しました", app.Popup);
 				string info = app.Run("popup ok", "show");

@@ -991,6 +991,7 @@ public class HistoryLeaderBoard : MonoBehaviour {
 			m_modeNum = MODE_GROSS;
 
 			m_panelCount = m_grossMemberCount;
+			m_addPanelCount = m_panelCount;	// 作成済みのBoardを追加し直さない
 
 			m_modePanel.SetActive(true);
 

@@ -1,7 +1,7 @@
 -- Stand-in for the app's back-end server (not rebuilt here): seed of the course database dat/golfdata{ver}.db.
 -- Tables and columns are the ones 001_Assets/src/scripts/Application/DBUtil.cs queries. Made-up courses.
 -- Nine-hole course ids count from 1 within each golf course (HistoryRound uses course_id - 1 as the map's course number),
--- and so do tee ids (HistoryLeaderBoard indexes its 9 tee images by tee_id - 1); green ids are unique over the whole database.
+-- and so do tee ids (HistoryLeaderBoard indexes its 9 tee images by tee_id - 1), and green ids (RoundInfo and HistoryRound start from green "1").
 -- tee_class 1 = the default tee; icon_class / 10 - 1 = the tee image index.
 
 CREATE TABLE ms_golf_course_ds (
@@ -12,8 +12,8 @@ CREATE TABLE ms_course_ds (
 	golf_course_id INTEGER NOT NULL, course_id INTEGER NOT NULL, course_name TEXT NOT NULL,
 	sort_seq INTEGER NOT NULL, del_flg INTEGER NOT NULL DEFAULT 0, PRIMARY KEY (golf_course_id, course_id));
 CREATE TABLE ms_green_ds (
-	golf_course_id INTEGER NOT NULL, green_id INTEGER PRIMARY KEY, green_name TEXT NOT NULL,
-	del_flg INTEGER NOT NULL DEFAULT 0);
+	golf_course_id INTEGER NOT NULL, green_id INTEGER NOT NULL, green_name TEXT NOT NULL,
+	del_flg INTEGER NOT NULL DEFAULT 0, PRIMARY KEY (golf_course_id, green_id));
 CREATE TABLE ms_tee_ds (
 	golf_course_id INTEGER NOT NULL, tee_id INTEGER NOT NULL, tee_name TEXT NOT NULL, icon_class INTEGER NOT NULL,
 	sort_seq INTEGER NOT NULL, tee_class INTEGER NOT NULL DEFAULT 0, del_flg INTEGER NOT NULL DEFAULT 0, PRIMARY KEY (golf_course_id, tee_id));
@@ -34,10 +34,10 @@ INSERT INTO ms_course_ds VALUES
 	(1004, 1, 'EAST', 1, 0), (1004, 2, 'WEST', 2, 0), (1004, 3, 'SOUTH', 3, 0);
 
 INSERT INTO ms_green_ds VALUES
-	(1001, 100111, 'Aグリーン', 0), (1001, 100112, 'Bグリーン', 0),
-	(1002, 100211, 'Aグリーン', 0),
-	(1003, 100311, 'Aグリーン', 0), (1003, 100312, 'Bグリーン', 0),
-	(1004, 100411, 'Aグリーン', 0);
+	(1001, 1, 'Aグリーン', 0), (1001, 2, 'Bグリーン', 0),
+	(1002, 1, 'Aグリーン', 0),
+	(1003, 1, 'Aグリーン', 0), (1003, 2, 'Bグリーン', 0),
+	(1004, 1, 'Aグリーン', 0);
 
 INSERT INTO ms_tee_ds VALUES
 	(1001, 1, 'バック', 20, 1, 0, 0), (1001, 2, 'レギュラー', 30, 2, 1, 0),

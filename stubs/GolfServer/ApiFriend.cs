@@ -34,16 +34,28 @@ namespace GolfServer
 			};
 		}
 
-		/// <summary>A round the member played with the friend of that name (what the round records would give).</summary>
+		/// <summary>A round the member played with the friend of that name (as a held-out round records it, on another day).</summary>
 		public void PlayedWith(string memNo, string friendName, DateTime date)
 		{
-			lock (gate)
+			lock (gate) CountPlay(friends[memNo].First(x => x.Name == friendName && x.DelFlg == "0"), date.ToString(DateFormat));
+		}
+
+		/// <summary>A held-out round counts for the creator's friends who played in its group.</summary>
+		void CountPlays(Member m, Round r, Group g)
+		{
+			if (r.MkMemNo != m.MemNo) return;
+			foreach (RoundMember rm in g.Members)
 			{
-				FriendRec f = friends[memNo].First(x => x.Name == friendName && x.DelFlg == "0");
-				f.PlayCount++;
-				f.PlayDate = date.ToString(DateFormat);
-				f.Updated = DateTime.Now.ToString(DateFormat);
+				FriendRec f = FriendsOf(m).FirstOrDefault(x => x.FriendNo == rm.FriendNo && x.DelFlg == "0");
+				if (f != null) CountPlay(f, g.PlayDate);
 			}
+		}
+
+		static void CountPlay(FriendRec f, string date)
+		{
+			f.PlayCount++;
+			f.PlayDate = date;
+			f.Updated = DateTime.Now.ToString(DateFormat);
 		}
 
 		object ListFriend(Request req)

@@ -120,6 +120,7 @@ namespace GolfServer
 			Member m = Auth(req);
 			Group g = PlayGroup(req, m, out Round r);
 			r.Closed.Add(m.MemNo);  // off the round lists, into the history
+			if (!finished.Any(f => f.Round == r && f.MemNo == m.MemNo)) CountPlays(m, r, g);
 			finished.RemoveAll(f => f.Round == r && f.MemNo == m.MemNo);  // a history edit holds out again
 			finished.Add(new FinishedRound
 			{

@@ -20,6 +20,8 @@ namespace UnityEngine
 
 		/// <summary>Builds the objects of a scene by name (the scene list stands in for the scene files).</summary>
 		public static Action<string> SceneLoader;
+		/// <summary>Whether a scene of that name is in the build (Unity logs an error and stays where it is when not).</summary>
+		public static Func<string, bool> HasScene = name => true;
 		/// <summary>Exceptions thrown by scripts; Unity logs them and goes on, and so does this loop.</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
 		public static Action<string> Log = s => Console.Error.WriteLine(s);
@@ -87,6 +89,7 @@ namespace UnityEngine
 		{
 			string name = pendingScene;
 			pendingScene = null;
+			if (!HasScene(name)) { Log("Scene '" + name + "' couldn't be loaded: it is not in the build"); return; }
 			foreach (GameObject g in roots.ToList()) if (!g.keepOnLoad) DestroyNow(g);
 			Application.loadedLevelName = name;
 			Absent.Clear();

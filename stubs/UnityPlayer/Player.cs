@@ -18,6 +18,7 @@ public class Player
 	{
 		this.output = output;
 		Engine.SceneLoader = Scenes.Build;
+		Engine.HasScene = Scenes.Has;
 		Engine.Log = s => output.WriteLine(s);
 	}
 
@@ -52,18 +53,15 @@ public class Player
 			case "quit": return false;
 			case "send":
 				{
-					// send OBJECT#N ...: the Nth active object of that name (rows share their prefab's names)
-					string[] s = rest.Split(' ', 3), o = s[0].Split('#');
-					GameObject g = o.Length > 1 ? Engine.AllObjects().Where(x => x.activeInHierarchy && x.name == o[0]).ElementAt(int.Parse(o[1]) - 1) : GameObject.Find(s[0]);
+					string[] s = rest.Split(' ', 3);
+					GameObject g = Pick(s[0]);
+					if (g == null) { output.WriteLine("(no " + s[0] + ")"); return true; }
 					g.SendMessage(s[1], s.Length > 2 ? s[2] : null);
 					break;
 				}
 			case "click":
 				{
-					// click OBJECT [N]: the Nth active object of that name (rows share their prefab's names)
-					int sp = rest.LastIndexOf(' '), n;
-					GameObject g = sp > 0 && int.TryParse(rest.Substring(sp + 1), out n)
-						? Engine.AllObjects().Where(o => o.activeInHierarchy && o.name == rest.Substring(0, sp)).ElementAtOrDefault(n - 1) : GameObject.Find(rest);
+					GameObject g = Pick(rest);
 					if (g == null) { output.WriteLine("(no " + rest + ")"); return true; }
 					Button b = g.GetComponent<Button>();
 					if (b.interactable) b.onClick.Invoke(); else output.WriteLine("(" + rest + " is disabled)");  // a disabled button ignores taps
@@ -110,6 +108,13 @@ public class Player
 		RunUntilIdle();
 		Report();
 		return !Engine.QuitRequested;
+	}
+
+	/// <summary>OBJECT, or OBJECT#N: the Nth active object of that name (list rows share their prefab's names).</summary>
+	static GameObject Pick(string name)
+	{
+		string[] o = name.Split('#');
+		return o.Length > 1 ? Engine.AllObjects().Where(x => x.activeInHierarchy && x.name == o[0]).ElementAtOrDefault(int.Parse(o[1]) - 1) : GameObject.Find(name);
 	}
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

@@ -22,7 +22,7 @@ public static class Scenes
 {
 	static Dictionary<string, List<string>> sections;
 
-	public static IEnumerable<string> Names { get { Load(); return sections.Keys.Where(k => k != "*"); } }
+	public static bool Has(string scene) { Load(); return scene != "*" && sections.ContainsKey(scene); }
 
 	static void Load()
 	{

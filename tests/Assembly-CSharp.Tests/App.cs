@@ -12,6 +12,14 @@ namespace AppTests
 	/// One run of the app as the player runs it: a fresh copy of the app and the engine stand-in (their statics start anew,
 	/// as in a new process), on a data folder (the device), talking to a GolfServer started in-process.
 	/// </summary>
+	/// <summary>Tests against a GolfServer of their own, started in-process on a free loopback port.</summary>
+	public abstract class ServerTests : IDisposable
+	{
+		protected readonly GolfServer.Server server = new GolfServer.Server(0);
+		protected ServerTests() { server.Log = TextWriter.Null; server.Start(); }
+		public void Dispose() { server.Dispose(); }
+	}
+
 	public sealed class App : IDisposable
 	{
 		static readonly string[] Fresh = { "UnityPlayer", "Assembly-CSharp", "UnityEngine", "Plugins" };

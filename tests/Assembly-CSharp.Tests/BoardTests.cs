@@ -10,13 +10,8 @@ namespace AppTests
 {
 	/// <summary>Leaderboards during a round: the event board (LeaderBoard), the course ranking (LeaderBoardRanking), the drive and
 	/// near-pin contests (LeaderBoardDN); from Splash, as the player runs it.</summary>
-	public class BoardTests : IDisposable
+	public class BoardTests : ServerTests
 	{
-		readonly GolfServer.Server server = new GolfServer.Server(0);
-
-		public BoardTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
-
 		/// <summary>The texts of each list row (a prefab's clone) as the player shows them, joined by spaces.</summary>
 		static string[] Rows(string show)
 		{
@@ -38,7 +33,7 @@ namespace AppTests
 		static App AtOpenDriveContest(GolfServer.Server server, string name)
 		{
 			App app = StartTests.Register(server, name, name);
-			app.Run("send Top OnClickRound", "send RoundSelect OnClickOpenCompe", "click ListButtonPrefub(Clone) 1", "send RoundShare OnClickShare",
+			app.Run("send Top OnClickRound", "send RoundSelect OnClickOpenCompe", "click ListButtonPrefub(Clone)#1", "send RoundShare OnClickShare",
 				"send CourseSetting OnClickNext", "send MemberSetting OnClickEnter", "popup yes", "click Next_Button",
 				"send MenuButton OnClickLeaderBoard", "send LeaderBoard OnClickDracon");
 			Assert.Equal("LeaderBoardDN", app.Scene);

@@ -8,13 +8,9 @@ using Xunit;
 namespace AppTests
 {
 	/// <summary>The club bag (Setting → ClubSetting), as the player runs it; rows are ClubSetting_Button_Prefub(Clone)#1..22.</summary>
-	public class ClubTests : IDisposable
+	public class ClubTests : ServerTests
 	{
 		const string Row = "send ClubSetting_Button_Prefub(Clone)#";
-		readonly GolfServer.Server server = new GolfServer.Server(0);
-
-		public ClubTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
 
 		App OpenClubSetting(string name)
 		{

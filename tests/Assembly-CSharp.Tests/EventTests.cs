@@ -6,13 +6,8 @@ using Xunit;
 namespace AppTests
 {
 	/// <summary>Competitions: open competitions, search by code and password, sharing a round's leaderboard, round settings.</summary>
-	public class EventTests : IDisposable
+	public class EventTests : ServerTests
 	{
-		readonly GolfServer.Server server = new GolfServer.Server(0);
-
-		public EventTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
-
 		/// <summary>A round at みどり野 made by <paramref name="owner"/> with a password; its event code. Gives the owner's device.</summary>
 		static string RoundWithPass(GolfServer.Server server, string owner, string pass, out string code)
 		{
@@ -44,7 +39,7 @@ namespace AppTests
 				string list = app.Run("send Top OnClickRound", "send RoundSelect OnClickOpenCompe", "show");
 				Assert.Contains("ListTitleText  Text \"オープンコンペ(2)\"", list);
 				Assert.Contains("EventNameText  Text \"みどり野会員杯\"", list);
-				string share = app.Run("click ListButtonPrefub(Clone) 1", "show");
+				string share = app.Run("click ListButtonPrefub(Clone)#1", "show");
 				foreach (string s in new[] { "Title_Text  Text \"オープンコンペ情報\"", "Text  Text \"参加する\"", "EventCodeText  Text \"90 0000 0001\"", "CreateText  Text \"大会事務局\"" })
 					Assert.Contains(s, share);
 				Assert.Contains("DrnearText  Text \"設定を見る\"", app.Run("send RoundShare OnClickShare", "show"));
@@ -61,7 +56,7 @@ namespace AppTests
 			}
 			using (App other = StartTests.Register(server, "鈴木", "すず"))
 			{
-				Assert.Contains("contentTextPrefub(Clone)  Text \"山田\"", other.Run("send Top OnClickRound", "send RoundSelect OnClickOpenCompe", "click ListButtonPrefub(Clone) 1", "show"));
+				Assert.Contains("contentTextPrefub(Clone)  Text \"山田\"", other.Run("send Top OnClickRound", "send RoundSelect OnClickOpenCompe", "click ListButtonPrefub(Clone)#1", "show"));
 			}
 		}
 
@@ -95,7 +90,7 @@ namespace AppTests
 				Assert.Contains("同じゴルフ場が選択されていない", app.Run("popup ok", "set PassInputField abc123", "send RoundSearch OnClickSearch"));
 				// an open competition with a password: its code is given, the password asked for
 				string search = app.Run("popup ok", "send RoundSearch OnClickReturn", "send CourseSetting OnClickReturn", "send RoundCreate OnClickReturn",
-					"send RoundSelect OnClickOpenCompe", "click ListButtonPrefub(Clone) 2", "show");
+					"send RoundSelect OnClickOpenCompe", "click ListButtonPrefub(Clone)#2", "show");
 				Assert.Contains("Title_Text  Text \"オープンコンペ参加\"", search);
 				Assert.Contains("CodeInputField  InputField \"9000000002\"", search);
 				Assert.Contains("イベントパスワードが間違っています。", app.Run("set PassInputField midor", "send RoundSearch OnClickSearch"));
@@ -142,7 +137,7 @@ namespace AppTests
 				// read back by getRound: the server took start hole "10" (a number) and weather "03"
 				Assert.Equal(new object[] { 9, 2 }, new[] { app.Static("RoundData", "StartHole"), app.Static("RoundData", "WeatherClass") });
 				app.Run("send RoundSetting OnClickMemberSetting", "send MemberSetting OnClickPlayer 1", "click addButtonPrefub(Clone)", "send FriendEntry OnClickInput",
-					"type 鈴木", "send FriendEntry OnClickName", "send MemberSetting OnClickTeeSet 0", "click teeButtonPrefub(Clone) 3", "send MemberSetting OnClickReturn", "popup yes");
+					"type 鈴木", "send FriendEntry OnClickName", "send MemberSetting OnClickTeeSet 0", "click teeButtonPrefub(Clone)#3", "send MemberSetting OnClickReturn", "popup yes");
 				Assert.Contains("設定を変更しました。", app.Popup);
 				app.Run("popup ok", "send RoundSetting OnClickOtherPutt");
 				Assert.Equal(new[] { "3", "鈴木" }, new[] { ((string[])app.Static("RoundData", "TeeID"))[0], ((string[])app.Static("RoundData", "MemberName"))[1] });  // as the server answered

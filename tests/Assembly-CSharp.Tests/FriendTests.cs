@@ -7,13 +7,8 @@ using Xunit;
 namespace AppTests
 {
 	/// <summary>Friends: the list (FriendList) and adding, renaming, deleting (FriendEntry); from Splash, as the player runs it.</summary>
-	public class FriendTests : IDisposable
+	public class FriendTests : ServerTests
 	{
-		readonly GolfServer.Server server = new GolfServer.Server(0);
-
-		public FriendTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
-
 		/// <summary>A new player, from Top through My page to the friend list.</summary>
 		App OnFriendList(string name)
 		{
@@ -111,7 +106,7 @@ namespace AppTests
 				AddByName(app, "あべ");
 				AddByName(app, "たなか");
 				Assert.DoesNotContain("ListDelet_Button", app.Run("send Friend OnClickEdit", "show"));
-				app.Run("click Lock_Button 2", "click ListDelet_Button");
+				app.Run("click Lock_Button#2", "click ListDelet_Button");
 				Assert.Equal(new[] { "あべ [ID:非会員]" }, Rows(app));
 				Assert.Contains("フレンド(1/300)", app.Run("show"));
 				Assert.DoesNotContain("たなか", File.ReadAllText(Path.Combine(app.DataDir, "persistent", "FriendData.json")));
@@ -135,7 +130,7 @@ namespace AppTests
 				Assert.Contains("PlayerText1  Text \"あべ\"", app.Run("show"));
 				app.Run("send MemberSetting OnClickPlayer 2");
 				Assert.Equal(new[] { "すずき", "たなか" }, Rows(app).Select(r => r.Split(' ')[0]));  // the friend picked is hidden
-				Assert.DoesNotContain("ListEdit_Button", app.Run("send Friend OnClickEdit", "click Lock_Button 2", "show"));  // no renaming a member
+				Assert.DoesNotContain("ListEdit_Button", app.Run("send Friend OnClickEdit", "click Lock_Button#2", "show"));  // no renaming a member
 				Assert.Empty(app.Errors);
 			}
 		}

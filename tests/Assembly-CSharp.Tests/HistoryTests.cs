@@ -12,13 +12,9 @@ namespace AppTests
 {
 	/// <summary>Round history: the list (HistoryList), stats, a past round (HistoryRound) with its score card, deletion and edit,
 	/// the round memo (RoundMemo) and the per-hole map view (HistoryNavi); from Splash, as the player runs it.</summary>
-	public class HistoryTests : IDisposable
+	public class HistoryTests : ServerTests
 	{
-		readonly GolfServer.Server server = new GolfServer.Server(0);
 		static readonly string Today = DateTime.Today.ToString("yyyy-MM-dd");
-
-		public HistoryTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
 
 		/// <summary>On RoundScore: row 0 plays all 18 holes at par + <paramref name="over"/> (2 putts), then saves and ends: left on Top.</summary>
 		public static void PlayAndEnd(App app, int over)
@@ -117,7 +113,7 @@ namespace AppTests
 		{
 			using (App app = TwoRounds(server))
 			{
-				string round = app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 2", "show");
+				string round = app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#2", "show");
 				foreach (string s in new[] { "Score_Text  Text \"72\"", "Putt_Text  Text \"36\"", "Date_Text  Text \"" + Today, "Event_Text  Text \"春の会\"",
 					"Links_Text  Text \"しおさいベイ…\"", "Course_Text  Text \"OUT×IN\"" })
 					Assert.Contains(s, round);
@@ -147,7 +143,7 @@ namespace AppTests
 					"send LeaderBoard OnClickDracon", "send LeaderBoardDN OnClickMember 1", "send LeaderBoardDN OnClickDNInput", "type 230",
 					"send LeaderBoardDN OnClickInputDN", "send MenuButton OnClickScore");
 				PlayAndEnd(app, 0);
-				string board = app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickLeaderBoardButton", "show");
+				string board = app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#1", "send HistoryRound OnClickLeaderBoardButton", "show");
 				string[] gross = Rows(board, "Gross_ScrollList");
 				Assert.Equal(new[] { "1 山田 ±0 72", "2 鈴木 ±0 [S]" }, gross);
 				foreach (string s in new[] { "PlayerCount_Text  Text \"2\"", "Average_Text  Text \"±0\"", "MyDataBoard\n  Rank_Text  Text \"1\"" })
@@ -174,7 +170,7 @@ namespace AppTests
 			using (App app = ScoreTests.StartRound(server, "山田", "春の会", "しおさい"))
 			{
 				PlayAndEnd(app, 0);
-				app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1");
+				app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#1");
 				// the leaderboard button, frame by frame, and the server out of reach once the board's screen is up
 				object round = app.Engine("GameObject").GetMethod("Find").Invoke(null, new object[] { "HistoryRound" });
 				round.GetType().GetMethod("SendMessage", new[] { typeof(string) }).Invoke(round, new object[] { "OnClickLeaderBoardButton" });
@@ -195,7 +191,7 @@ namespace AppTests
 		{
 			using (App app = TwoRounds(server))
 			{
-				app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 2", "send HistoryRound OnClickRoundEditButton");
+				app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#2", "send HistoryRound OnClickRoundEditButton");
 				Assert.Contains("EditText  Text \"終了\"", app.Run("show"));
 				Assert.Contains("ScoreText10  Text \"クリア\"", app.Run("send RoundScore OnClickInputScore", "show"));  // 鈴木's cleared hole 1
 				string hole = app.Run("send ScoreInput OnClickScoreLeft 1", "send ScoreInput OnClickScore 0", "send ScoreInput OnClickEnter", "show");
@@ -215,12 +211,12 @@ namespace AppTests
 		{
 			App app = ScoreTests.StartRound(server, "山田", "春の会", "しおさい");
 			PlayAndEnd(app, 0);
-			app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton");
+			app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#1", "send HistoryRound OnClickMemoButton");
 			Assert.Contains("有料会員登録が必要です", app.Popup);
 			string kept = string.Join("\n", Enumerable.Range(1, 16)), edited = kept.Replace("16", "61");
 			using (App paid = Paid(server, app))
 			{
-				string memo = paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton",
+				string memo = paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#1", "send HistoryRound OnClickMemoButton",
 					"set InputField " + string.Join("\n", Enumerable.Range(1, 20)), "show");
 				Assert.Contains("Text  Text \"" + kept.Replace("\n", "\\n") + "\"", memo);
 				Assert.Contains("Billboard_Text  Text \"メモ *\"", memo);
@@ -233,7 +229,7 @@ namespace AppTests
 			}
 			using (App again = new App(server, app.DataDir, purchase: true))
 			{
-				string memo = again.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMemoButton", "show");
+				string memo = again.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#1", "send HistoryRound OnClickMemoButton", "show");
 				Assert.Contains("Text  Text \"" + edited.Replace("\n", "\\n") + "\"", memo);  // from the server
 				Assert.Contains("Billboard_Text  Text \"メモ  \"", memo);
 				Assert.Empty(again.Errors);
@@ -252,7 +248,7 @@ namespace AppTests
 				score_list = new Dictionary<string, object> { ["1"] = new { tee_off_club_class = "1", fair_class = "20", dr_yds = "245" } } } } });
 			using (App paid = Paid(server, app))
 			{
-				string hole1 = paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone) 1", "send HistoryRound OnClickMapButton", "show");
+				string hole1 = paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#1", "send HistoryRound OnClickMapButton", "show");
 				Assert.Equal("HistoryNavi", paid.Scene);
 				foreach (string s in new[] { "HoleNum_Text  Text \"1\"", "Driving_Text  Text \"245\"", "Score_Text  Text \"5\"", "Putt_Text  Text \"2\"",
 					"TeeShot_Text  Text \"1W\"", "Fairway_Text  Text \"◎\"", "ParOn_Text  Text \"◎\"", "SandSave_Text  Text \"×\"", "Penalty_Text  Text \"1\"", "OB_Text  Text \"1\"" })
@@ -283,7 +279,7 @@ namespace AppTests
 				Assert.Contains("    次の100件 ", first);
 				Assert.Contains("0 -- " + Today + " 練習2 しおさいベイ… OUT×IN", first);
 				Assert.DoesNotContain(first, r => r.Contains("練習1 "));
-				Assert.Contains("0 -- " + Today + " 練習1 しおさいベイ… OUT×IN", Rows(app.Run("click ListButtonPrefub(Clone) 1", "show")));
+				Assert.Contains("0 -- " + Today + " 練習1 しおさいベイ… OUT×IN", Rows(app.Run("click ListButtonPrefub(Clone)#1", "show")));
 				Assert.Empty(app.Errors);
 			}
 		}

@@ -5,13 +5,8 @@ using Xunit;
 namespace AppTests
 {
 	/// <summary>My page, settings, data takeover, support and notices (issue 4): from Splash, as the player runs it.</summary>
-	public class MyPageTests : IDisposable
+	public class MyPageTests : ServerTests
 	{
-		readonly GolfServer.Server server = new GolfServer.Server(0);
-
-		public MyPageTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
-
 		static string SetPassword(App app, string pw, string again)
 		{
 			return app.Run("send SuccessionPassword OnClickPass", "type " + pw, "send SuccessionPassword OnClickRePass", "type " + again,

@@ -9,13 +9,11 @@ namespace AppTests
 {
 	/// <summary>The course navigation (scene Navi) during a round on みどり野 (golf course 1001, which has a map): hole map and
 	/// distances, GPS and compass, aim point, shot points, hole stats; from Splash, as the player runs it.</summary>
-	public class NaviTests : IDisposable
+	public class NaviTests : ServerTests
 	{
-		readonly GolfServer.Server server = new GolfServer.Server(0);
 		readonly StringWriter log = new StringWriter();
 
-		public NaviTests() { server.Log = log; server.Start(); }
-		public void Dispose() { server.Dispose(); }
+		public NaviTests() { server.Log = log; }
 
 		const string OnHole1 = "gps 35.733196 139.344009 350";      // 150 m from hole 1's middle tee toward the green
 		const string OnHole1Further = "gps 35.734525 139.343709";   // 300 m from it

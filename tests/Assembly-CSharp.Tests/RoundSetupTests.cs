@@ -8,13 +8,8 @@ using Xunit;
 namespace AppTests
 {
 	/// <summary>Round setup: round menu and lists, course search, course setup, members and tees, round info.</summary>
-	public class RoundSetupTests : IDisposable
+	public class RoundSetupTests : ServerTests
 	{
-		readonly GolfServer.Server server = new GolfServer.Server(0);
-
-		public RoundSetupTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
-
 		/// <summary>A round made through the player, left on RoundInfo: registers <paramref name="owner"/>, then RoundSelect →
 		/// RoundList → RoundCreate (name) → GolfCourseSelect (first hit for <paramref name="course"/>) → GolfCourseSet →
 		/// CourseSetting (as it starts) → MemberSetting: each of <paramref name="members"/> is a guest's name or a friend's player ID.</summary>
@@ -129,7 +124,7 @@ namespace AppTests
 					"send RoundCreate OnClickGolfCourse", "set SearchBar しおさい", "send GolfCourseSelect OnClickSearch", "click lightGrayButton(Clone)",
 					"send GolfCourseSet OnClickEnter", "click Next_Button",
 					"send CourseSetting OnClickWeather", "send Weather OnClickWeather 2", "send Weather OnClickWind 3", "send Weather OnClickEnter",
-					"send DefaultButton OnClickNext CourseSelect", "click lightGrayButtonPrefub(Clone) 4", "send CourseSelect OnClickEnter",
+					"send DefaultButton OnClickNext CourseSelect", "click lightGrayButtonPrefub(Clone)#4", "send CourseSelect OnClickEnter",
 					"send DefaultButton OnClickNext StartHall", "send StartHole OnClick10Hole",
 					"send DefaultButton OnClickNext PlayDay", "send PlayDay OnClickNextMonth", "send PlayDay OnClickDay 20",
 					"send CourseSetting OnClickDN", "send DrivingSet OnClickDN 1", "send DrivingSet OnClickDN 11", "send DrivingSet OnClickEnter", "show");
@@ -141,7 +136,7 @@ namespace AppTests
 				app.Run("send CourseSetting OnClickNext", "popup cancel",
 					"send MemberSetting OnClickPlayer 1", "click addButtonPrefub(Clone)", "send FriendEntry OnClickInput", "type 鈴木", "send FriendEntry OnClickName",
 					"send MemberSetting OnClickPlayer 2", "click addButtonPrefub(Clone)", "send FriendEntry OnClickIDInput", "type " + satoId, "send FriendEntry OnClickID",
-					"send MemberSetting OnClickTeeSet 1", "click teeButtonPrefub(Clone) 3");
+					"send MemberSetting OnClickTeeSet 1", "click teeButtonPrefub(Clone)#3");
 				Assert.Equal("4", ((string[])app.Static("MemberSetting", "MemberTeeID"))[1]);  // 鈴木 plays from the ladies' tee
 				app.Run("send MemberSetting OnClickEnter", "popup yes");
 				Assert.Contains("招待しました", app.Popup);
@@ -165,7 +160,7 @@ namespace AppTests
 					"set SearchBar ひばり", "send GolfCourseSelect OnClickSearch", "click lightGrayButton(Clone)", "send GolfCourseSet OnClickEnter", "click Next_Button", "show");
 				Assert.Contains("Course_Button\n  Button  Button (disabled)", setup);
 				Assert.Contains("Green_Button\n  Button  Button\n", setup);
-				Assert.Contains("GreenText  Text \"Bグリーン\"", app.Run("send DefaultButton OnClickNext GreenSet", "click buttonPrefub(Clone) 2", "show"));
+				Assert.Contains("GreenText  Text \"Bグリーン\"", app.Run("send DefaultButton OnClickNext GreenSet", "click buttonPrefub(Clone)#2", "show"));
 				Assert.Equal(3177, ((int[])app.Static("RoundData", "Yds")).Take(9).Sum());  // OUT from the regular tee to the B green
 			}
 		}

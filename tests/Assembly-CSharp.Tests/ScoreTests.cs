@@ -7,13 +7,8 @@ namespace AppTests
 {
 	/// <summary>Playing a round: start (RoundInfo), strokes and putts (ScoreInput1), points (PointInput), holes and refresh,
 	/// interrupt and resume, save and end or abort (RoundScore), the score card (ScoreCard); from Splash, as the player runs it.</summary>
-	public class ScoreTests : IDisposable
+	public class ScoreTests : ServerTests
 	{
-		readonly GolfServer.Server server = new GolfServer.Server(0);
-
-		public ScoreTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
-
 		/// <summary>A round made by RoundSetupTests.CreateRound and started from RoundInfo (Next): the app is left on RoundScore
 		/// at the start hole, the owner in row 0 and <paramref name="members"/> in the next rows.</summary>
 		public static App StartRound(GolfServer.Server server, string owner, string eventName, string course, params string[] members)

@@ -8,13 +8,8 @@ namespace AppTests
 {
 	/// <summary>The simulation round: setup (SimulationStart and its pickers), play on みどり野 (golf course 1001, which has a map)
 	/// with the power gauge on the Navi, and SimulationSetting; from Splash, as the player runs it.</summary>
-	public class SimulationTests : IDisposable
+	public class SimulationTests : ServerTests
 	{
-		readonly GolfServer.Server server = new GolfServer.Server(0);
-
-		public SimulationTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
-
 		static readonly string[] PickGolfCourse = { "send SimulationStart OnClickGolfCourse", "set SearchBar {0}", "send GolfCourseSelect OnClickSearch", "click lightGrayButton(Clone)" };
 
 		/// <summary>A registered player on SimulationStart with <paramref name="golfCourse"/> picked.</summary>
@@ -58,10 +53,10 @@ namespace AppTests
 			using (App app = Setup(server, "山田", "みどり野"))
 			{
 				dir = app.DataDir;
-				Assert.Contains("GreenText  Text \"Bグリーン\"", app.Run("send SimulationStart OnClickGreen", "click buttonPrefub(Clone) 2", "show"));
+				Assert.Contains("GreenText  Text \"Bグリーン\"", app.Run("send SimulationStart OnClickGreen", "click buttonPrefub(Clone)#2", "show"));
 				app.Run(Array.ConvertAll(PickGolfCourse, c => string.Format(c, "しおさい")));  // another golf course starts the setup anew
-				string setup = app.Run("send GolfCourseSet OnClickEnter", "send SimulationStart OnClickCourse", "click lightGrayButtonPrefub(Clone) 4", "send CourseSelect OnClickEnter",
-					"send SimulationStart OnClickStartHole", "send StartHole OnClick10Hole", "send SimulationStart OnClickPlayerTee", "click teeButtonPrefub(Clone) 3",
+				string setup = app.Run("send GolfCourseSet OnClickEnter", "send SimulationStart OnClickCourse", "click lightGrayButtonPrefub(Clone)#4", "send CourseSelect OnClickEnter",
+					"send SimulationStart OnClickStartHole", "send StartHole OnClick10Hole", "send SimulationStart OnClickPlayerTee", "click teeButtonPrefub(Clone)#3",
 					"send SimulationStart OnClickDN", "send DrivingSet OnClickDN 1", "send DrivingSet OnClickDN 11", "send DrivingSet OnClickEnter",
 					"send SimulationStart OnClickAutoInput true", "show");
 				Assert.Equal("SimulationStart", app.Scene);
@@ -134,7 +129,7 @@ namespace AppTests
 				string setup = app.Run("send MenuButton OnClickSetting", "send SimulationSetting OnClickRoundSetting", "show");
 				Assert.Contains("GolfCourse_Button\n  Button  Button (disabled)", setup.Replace("\r", ""));
 				Assert.DoesNotContain("Next_Button", setup);
-				string back = app.Run("send SimulationStart OnClickPlayerTee", "click teeButtonPrefub(Clone) 1", "send SimulationStart OnClickReturn",
+				string back = app.Run("send SimulationStart OnClickPlayerTee", "click teeButtonPrefub(Clone)#1", "send SimulationStart OnClickReturn",
 					"send DefaultButton OnClickReturn RoundScore", "show");
 				Assert.Equal("RoundScore", app.Scene);
 				Func<string, int> hole1 = screen => int.Parse(Regex.Match(screen, "YdsText  Text \"(\\d+)\"").Groups[1].Value);

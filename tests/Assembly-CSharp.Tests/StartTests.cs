@@ -5,13 +5,8 @@ using Xunit;
 namespace AppTests
 {
 	/// <summary>The start (issue 3): from Splash, as the player runs it, against an in-process GolfServer.</summary>
-	public class StartTests : IDisposable
+	public class StartTests : ServerTests
 	{
-		readonly GolfServer.Server server = new GolfServer.Server(0);
-
-		public StartTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
-
 		/// <summary>A new device registers a player: Splash → FirstScene → NameEntry → Top.</summary>
 		public static App Register(GolfServer.Server server, string name, string nick, string dataDir = null)
 		{

@@ -17,7 +17,12 @@ namespace AppTests
 	{
 		protected readonly GolfServer.Server server = new GolfServer.Server(0);
 		protected ServerTests() { server.Log = TextWriter.Null; server.Start(); }
-		public void Dispose() { server.Dispose(); }
+		public void Dispose()
+		{
+			server.Dispose();
+			foreach (string dir in App.Made) Directory.Delete(dir, true);
+			App.Made.Clear();
+		}
 	}
 
 	public sealed class App : IDisposable
@@ -27,6 +32,8 @@ namespace AppTests
 		readonly StringWriter output = new StringWriter();
 		readonly object player;
 		public readonly string DataDir;
+		/// <summary>The data folders (devices) made for the test now running: gone when it ends.</summary>
+		internal static readonly System.Collections.Generic.List<string> Made = new System.Collections.Generic.List<string>();
 
 		sealed class Context : AssemblyLoadContext
 		{
@@ -39,7 +46,8 @@ namespace AppTests
 
 		public App(GolfServer.Server server, string dataDir = null, bool purchase = false)
 		{
-			DataDir = dataDir ?? Directory.CreateTempSubdirectory("golfapp").FullName;
+			if (dataDir == null) Made.Add(dataDir = Directory.CreateTempSubdirectory("golfapp").FullName);
+			DataDir = dataDir;
 			Environment.SetEnvironmentVariable("UNITY_DATA_DIR", DataDir);
 			Assembly app = context.LoadFromAssemblyName(new AssemblyName("Assembly-CSharp"));
 			app.GetType("APIData").GetProperty("Address").SetValue(null, "127.0.0.1:" + server.Port + "/");

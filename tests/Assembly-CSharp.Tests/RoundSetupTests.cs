@@ -106,7 +106,9 @@ namespace AppTests
 		[Fact]
 		public void CourseHistoryKeepsTheLastTenNewestFirst()
 		{
-			Environment.SetEnvironmentVariable("UNITY_DATA_DIR", Directory.CreateTempSubdirectory("golfapp").FullName);
+			string dir = Directory.CreateTempSubdirectory("golfapp").FullName;
+			App.Made.Add(dir);
+			Environment.SetEnvironmentVariable("UNITY_DATA_DIR", dir);
 			foreach (int id in Enumerable.Range(1, 12).Append(5))
 				Util.SaveGolfCourseSelectData(new Dictionary<string, string> { ["golf_course_id"] = id.ToString() });
 			var history = (List<object>)MiniJSON.Json.Deserialize(PlayerPrefs.GetString("golfCourseSelectData"));

@@ -17,7 +17,7 @@ namespace AppTests
 		static readonly string Today = DateTime.Today.ToString("yyyy-MM-dd");
 
 		/// <summary>On RoundScore: row 0 plays all 18 holes at par + <paramref name="over"/> (2 putts), then saves and ends: left on Top.</summary>
-		public static void PlayAndEnd(App app, int over)
+		internal static void PlayAndEnd(App app, int over)
 		{
 			app.Run("send RoundScore OnClickInputScore");
 			for (int h = 0; h < 18; h++) app.Run("send ScoreInput OnClickScore " + (over + 1), "send ScoreInput OnClickHoleRight");

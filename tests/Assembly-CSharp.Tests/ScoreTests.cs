@@ -20,7 +20,7 @@ namespace AppTests
 		}
 
 		/// <summary>On RoundScore: the shown hole's strokes of rows 0, 1, ... (each par-1 to par+3, ScoreInput's buttons) entered and sent.</summary>
-		public static void EnterStrokes(App app, params int[] strokes)
+		internal static void EnterStrokes(App app, params int[] strokes)
 		{
 			int par = ((int[])app.Static("RoundData", "Par"))[(int)app.Static("RoundScore", "Hole")];
 			Assert.All(strokes, s => Assert.InRange(s - par, -1, 3));

@@ -77,9 +77,10 @@ namespace GolfServer
 		object ListAllLeaderboard(Request req)
 		{
 			Auth(req);
-			// Every player of a finished round on these courses: the members who held it out and the group's guests.
+			// Every player who played all 18 holes of a finished round on these courses: the members who held it out and the group's guests.
 			var rows = finished.Where(f => f.Round.GolfCourseId == Str(req, "golf_course_id") && f.Group.OutCourseId == Str(req, "out_course_id") && f.Group.InCourseId == Str(req, "in_course_id"))
-				.SelectMany(f => f.Group.Members.Where(x => x.DelFlg == "0" && (x.MemNo == f.MemNo || x.MemNo == "-1")).Select(x => (f, x))).GroupBy(p => p.x).Select(p =>
+				.SelectMany(f => f.Group.Members.Where(x => x.DelFlg == "0" && (x.MemNo == f.MemNo || x.MemNo == "-1")).Select(x => (f, x))).GroupBy(p => p.x)
+				.Where(p => Enumerable.Range(0, 18).All(h => Strokes(p.Key, h) > 0)).Select(p =>
 				{
 					int[] t = Totals(p.Key, Pars(p.First().f.Round, p.First().f.Group));
 					return new Dictionary<string, object>

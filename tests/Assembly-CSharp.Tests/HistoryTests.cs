@@ -156,7 +156,7 @@ namespace AppTests
 				Assert.Contains("Hole1_Button  Button\n  Text  Text \"1\"", drive.Replace("\r", ""));
 				Assert.Equal(gross, Rows(app.Run("send HistoryLeaderBoard OnClickGrossButton", "show"), "Gross_ScrollList"));  // not drawn twice
 				string ranking = app.Run("send HistoryLeaderBoard OnClickRankTab", "show");
-				Assert.Equal(new[] { "1 鈴木 ±0 0", "2 山田 ±0 72" }, Rows(ranking, "Ranking_ScrollList"));  // the guest's round counts with no strokes
+				Assert.Equal(new[] { "1 山田 ±0 72" }, Rows(ranking, "Ranking_ScrollList"));  // the guest with no strokes has no round to rank
 				Assert.Equal(gross, Rows(app.Run("send HistoryLeaderBoard OnClickEventTab", "show"), "Gross_ScrollList"));
 				app.Run("send HistoryLeaderBoard OnClickReturnButton");
 				Assert.Equal("HistoryRound", app.Scene);

@@ -63,20 +63,22 @@ namespace UnityEngine
 			return AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>().ToList())
 				.Where(m => m.enabled && !m.destroyed).ToList();
 		}
+		/// <summary>Unity updates only the scripts whose Start has run.</summary>
+		static IEnumerable<MonoBehaviour> Started() { return Scripts().Where(m => m.started); }
 
 		public static void Frame()
 		{
 			WWW.madeThisFrame = false;
 			foreach (MonoBehaviour m in Scripts()) if (m.awoken && !m.started) { m.started = true; Call(m, "Start"); }
-			foreach (MonoBehaviour m in Scripts()) Call(m, "FixedUpdate");
-			foreach (MonoBehaviour m in Scripts()) Call(m, "Update");
+			foreach (MonoBehaviour m in Started()) Call(m, "FixedUpdate");
+			foreach (MonoBehaviour m in Started()) Call(m, "Update");
 			foreach (Invocation i in invokes.Where(i => i.at <= Time.time).ToList())
 			{
 				if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
 				if (i.owner != null) Call(i.owner, i.method);
 			}
 			foreach (Coroutine c in coroutines.ToList()) if (Ready(c)) Step(c);
-			foreach (MonoBehaviour m in Scripts()) Call(m, "LateUpdate");
+			foreach (MonoBehaviour m in Started()) Call(m, "LateUpdate");
 			foreach (MonoBehaviour m in Scripts()) Call(m, "OnGUI");
 			foreach (Object o in destroyQueue.ToList()) { destroyQueue.Remove(o); DestroyNow(o); }
 			if (pendingScene != null) LoadPending();

@@ -5,7 +5,8 @@
 //   inactive Object                             the object starts inactive
 //   absent Object                               the scene has no such object: GameObject.Find gives null (unless the scene lists it)
 //   event Object.Script.field Object.Method [ARG]  a UnityEvent field wired to a method (SendMessage on that object,
-//                                               with the static argument the inspector gave, if any)
+//                                               with the static argument the inspector gave, if any; <previous>: the
+//                                               scene loaded before this one, for a page that several scenes open)
 //   children Object Name Name ...               the object (a prefab) has only these children: Transform.Find gives null for others
 //   textof InputObject TextObject               the InputField's text component is that Text
 //   set Object.Script.field VALUE               an inspector value (string, number, bool)
@@ -21,6 +22,7 @@ using UnityEngine.UI;
 public static class Scenes
 {
 	static Dictionary<string, List<string>> sections;
+	static string built;
 
 	public static bool Has(string scene) { Load(); return scene != "*" && sections.ContainsKey(scene); }
 
@@ -45,6 +47,8 @@ public static class Scenes
 		Load();
 		if (!sections.ContainsKey(scene)) throw new ArgumentException("No scene named " + scene + " in scenes.txt");
 		List<string> lines = sections["*"].Concat(sections[scene]).ToList();
+		string previous = built;
+		built = scene;
 		List<Component> made = new List<Component>();
 		foreach (string line in lines.Where(l => l.Split(' ')[0].EndsWith(":")))
 		{
@@ -67,7 +71,8 @@ public static class Scenes
 					{
 						string[] call = w[2].Split(' ', 2), target = call[0].Split('.');
 						GameObject receiver = GameObject.Find(target[0]);
-						UnityAction send = () => receiver.SendMessage(target[1], call.Length > 1 ? call[1] : null);
+						string arg = call.Length > 1 ? (call[1] == "<previous>" ? previous : call[1]) : null;
+						UnityAction send = () => receiver.SendMessage(target[1], arg);
 						object ev = Field(w[1], out Component owner).GetValue(owner);
 						if (ev is UnityEvent<string> changed) changed.AddListener(_ => send()); else ((UnityEvent)ev).AddListener(send);  // e.g. InputField.onValueChanged
 						break;

@@ -61,6 +61,8 @@ namespace AppTests
 				Assert.Equal("FriendList", app.Scene);
 				app.Run("popup ok", "load MyPage", "send MyPage OnClickMemberInfo");
 				Assert.Equal("MemberEntryiPhone", app.Scene);
+				app.Run("key escape");  // the back key leaves the membership page for the page that opened it
+				Assert.Equal("MyPage", app.Scene);
 			}
 		}
 

@@ -150,19 +150,30 @@ namespace AppTests
 		}
 
 		[Fact]
-		public void AMissingMapPictureIsReportedAndACourseWithoutMapHasNone()
+		public void AMissingMapPictureIsReportedThenDownloadedAgainAndACourseWithoutMapHasNone()
 		{
+			string dir;
 			using (App app = ScoreTests.StartRound(server, "伊藤", "春の会", "みどり野"))
 			{
+				dir = app.DataDir;
 				File.Delete(Path.Combine(app.DataDir, "persistent", "files", "1001_1_1.png"));
 				app.Run("send MenuButton OnClickNavi");
 				Assert.Contains("マップ画像読み込みに失敗しました。", app.Popup);
+				app.Run("popup ok", "send Navi OnClickScore", "send Save_Panel OnClick", "send RoundScore OnClickInterrupt", "popup ok");
+			}
+			using (App app = new App(server, dir))
+			{
+				app.Run("send Top OnClickRound", "click Next_Button");  // the round resumed: the missing picture is fetched again
+				Assert.Equal(19, MapDownloads);
+				string history = (string)app.Engine("PlayerPrefs").GetMethod("GetString").Invoke(null, new object[] { "mapHistory", "" });
+				Assert.Equal(18, history.Split('\n', StringSplitOptions.RemoveEmptyEntries).Distinct().Count());
+				Assert.Equal(19, history.Split('\n').Length);  // each file once, and the last line ends
 			}
 			using (App app = ScoreTests.StartRound(server, "渡辺", "秋の会", "しおさい"))
 			{
 				Assert.False((bool)app.Static("MapData", "MapDataEnable"));
 				Assert.False(Directory.Exists(Path.Combine(app.DataDir, "persistent", "files")) && Directory.GetFiles(Path.Combine(app.DataDir, "persistent", "files")).Any());
-				Assert.Equal(18, MapDownloads);
+				Assert.Equal(19, MapDownloads);
 			}
 		}
 	}

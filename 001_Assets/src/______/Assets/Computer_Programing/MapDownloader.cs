@@ -173,7 +173,10 @@ public class MapDownloader : MonoBehaviour
 			}
 			File.WriteAllBytes( path, www.bytes );
 			string history = PlayerPrefs.GetString( MAP_HISTORY_KEY, string.Empty );
-			PlayerPrefs.SetString( MAP_HISTORY_KEY, history + path + "\n" );
+			if( Array.IndexOf( history.Split( '\n' ), path ) < 0 )
+			{
+				PlayerPrefs.SetString( MAP_HISTORY_KEY, history + path + "\n" );
+			}
 			PlayerPrefs.Save();
 		}
 		catch( Exception e )

@@ -26,8 +26,9 @@ namespace AppTests
 		}
 
 		/// <summary>山田 plays 春の会 at しおさい at par (with the guest 鈴木, whose strokes at hole 1 are entered and cleared, the
-		/// others left out), then 秋の会 at ひばり in bogeys: left on Top with two finished rounds.</summary>
-		public static App TwoRounds(GolfServer.Server server)
+		/// others left out), then 秋の会 at ひばり in bogeys (<paramref name="autumnSetting"/>: commands on its CourseSetting): left on Top
+		/// with two finished rounds.</summary>
+		public static App TwoRounds(GolfServer.Server server, params string[] autumnSetting)
 		{
 			App app = ScoreTests.StartRound(server, "山田", "春の会", "しおさい", "鈴木");
 			app.Run("send RoundScore OnClickInputScore");
@@ -35,8 +36,9 @@ namespace AppTests
 			PlayAndEnd(app, 0);
 			app.Run("send Top OnClickRound", "send RoundSelect OnClickCreate", "click CreateButtonPrefub(Clone)", "send RoundCreate OnClickName", "type 秋の会",
 				"send RoundCreate OnClickGolfCourse", "set SearchBar ひばり", "send GolfCourseSelect OnClickSearch", "click lightGrayButton(Clone)",
-				"send GolfCourseSet OnClickEnter", "click Next_Button", "send CourseSetting OnClickNext", "popup cancel", "send MemberSetting OnClickEnter",
-				"popup yes", "click Next_Button");
+				"send GolfCourseSet OnClickEnter", "click Next_Button");
+			app.Run(autumnSetting);
+			app.Run("send CourseSetting OnClickNext", "popup cancel", "send MemberSetting OnClickEnter", "popup yes", "click Next_Button");
 			PlayAndEnd(app, 1);
 			return app;
 		}
@@ -83,6 +85,24 @@ namespace AppTests
 					"click lightGrayButton(Clone)", "show");
 				Assert.Equal(new[] { autumn }, Rows(filtered));
 				Assert.Contains("GolfCourse_Button\n  Text  Text \"ひばり高原ゴ…\"", filtered.Replace("\r", ""));
+				Assert.Empty(app.Errors);
+			}
+		}
+
+		[Fact]
+		public void PeriodSettingChoosesThePlayDaysTheListShows()
+		{
+			// 秋の会 is played four months ago (a day past the 13th: the 20th button), 春の会 today
+			using (App app = TwoRounds(server, "send DefaultButton OnClickNext PlayDay", "send PlayDay OnClickPrevMonth", "send PlayDay OnClickPrevMonth",
+				"send PlayDay OnClickPrevMonth", "send PlayDay OnClickPrevMonth", "send PlayDay OnClickDay 20"))
+			{
+				Assert.Equal(2, Rows(app.Run("send Top OnClickRoundHistory", "show")).Length);  // 6ヶ月
+				string month = app.Run("send HistoryList OnClickPeriodButton", "click 1Month_Button", "show");
+				Assert.Equal(new[] { "72 36 " + Today + " 春の会 しおさいベイ… OUT×IN" }, Rows(month));
+				Assert.Contains("EditText  Text \"1ヶ月\"", month);
+				Assert.Equal(2, Rows(app.Run("send HistoryList OnClickPeriodButton", "click All_Button", "show")).Length);
+				app.Run("send HistoryList OnClickPeriodButton", "click Return_Button");
+				Assert.Equal("0", app.Static("HistoryList", "strPeriodCode"));  // returned with no change
 				Assert.Empty(app.Errors);
 			}
 		}

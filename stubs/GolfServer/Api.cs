@@ -84,6 +84,7 @@ namespace GolfServer
 				["v2Image/getScoreImage"] = GetScoreImage,
 				["v2History/listHistory"] = ListHistory,
 				["v2History/getStats"] = GetStats,
+				["v2History/getRoundStats"] = GetRoundStats,
 				["v2History/deleteHistory"] = DeleteHistory,
 				["v2Memo/inputRoundMemo"] = InputRoundMemo,
 				["v2Lbdrnear/listLeaderboard"] = ListLeaderboard,

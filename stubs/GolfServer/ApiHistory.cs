@@ -1,5 +1,5 @@
 // Part of the stand-in for the app's back-end server (not rebuilt here): round history, from the rounds members held out
-// (`finished` in ApiScore.cs): listHistory, getStats (paid members only: result 202 otherwise), deleteHistory (off the
+// (`finished` in ApiScore.cs): listHistory, getStats and getRoundStats (paid members only: result 202 otherwise), deleteHistory (off the
 // member's own history only), and the round memo (inputRoundMemo, paid only; getRound answers it as `memo`).
 using System;
 using System.Collections.Generic;
@@ -136,10 +136,24 @@ namespace GolfServer
 			return Ok("message", "", "average", Averages(Finished(req, m).ToList(), true), "average_all", Averages(Finished(req, null).ToList(), false));
 		}
 
+		/// <summary>The member's own finished round of compe_seq in the history (406 when there is none).</summary>
+		FinishedRound OwnFinished(Request req, Member m)
+		{
+			return finished.FirstOrDefault(x => x.Round.CompeSeq == Str(req, "compe_seq") && x.MemNo == m.MemNo && !deletedHistory.Contains(x)) ?? throw new Fail(406);
+		}
+
+		/// <summary>The figures of one past round: getStats' averages over that round alone.</summary>
+		object GetRoundStats(Request req)
+		{
+			Member m = Auth(req);
+			if ((m.RegistType & 2) == 0) return NotPaid();
+			return Ok("message", "", "average", Averages(new List<FinishedRound> { OwnFinished(req, m) }, true));
+		}
+
 		object DeleteHistory(Request req)
 		{
 			Member m = Auth(req);
-			FinishedRound f = finished.FirstOrDefault(x => x.Round.CompeSeq == Str(req, "compe_seq") && x.MemNo == m.MemNo && !deletedHistory.Contains(x)) ?? throw new Fail(406);
+			FinishedRound f = OwnFinished(req, m);
 			if (Str(req, "del_flg") != "1") throw new Fail(400);
 			deletedHistory.Add(f);
 			return Ok("message", "");

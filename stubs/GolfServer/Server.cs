@@ -44,6 +44,7 @@
 //   v2Image/getScoreImage          JSON  a blank PNG, 1x2 with the stats (option 1): the card renderer is not rebuilt
 //   v2History/listHistory          form  the member's finished rounds of the period/golf course, 101 from offset, by date or score (ApiHistory.cs)
 //   v2History/getStats             form  the member's averages and everyone's (average_all); result 202 unpaid
+//   v2History/getRoundStats        form  the same figures (average) of the member's one past round, compe_seq; result 202 unpaid
 //   v2History/deleteHistory        form  takes the finished round off the member's history
 //   v2Memo/inputRoundMemo          JSON  keeps the member's memo of the round (getRound's memo); result 202 unpaid
 //   v2Lbdrnear/listLeaderboard     form  the event's players (rounds in play or finished) by score to par, holes played (ApiBoard.cs)

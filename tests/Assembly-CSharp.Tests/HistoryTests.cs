@@ -108,6 +108,30 @@ namespace AppTests
 		}
 
 		[Fact]
+		public void PastRoundStatsAskAFreeMemberToJoinAndShowAPaidMemberThatRoundsFigures()
+		{
+			App app = ScoreTests.StartRound(server, "山田", "春の会", "しおさい");
+			app.Run("send RoundScore OnClickInputScore", "send ScoreInput OnClickScore 0");  // a birdie on hole 1, then bogeys, 2 putts a hole
+			for (int h = 1; h < 18; h++) app.Run("send ScoreInput OnClickHoleRight", "send ScoreInput OnClickScore 2");
+			app.Run("send ScoreInput OnClickEnter", "send RoundScore OnClickSaveAndEnd", "popup yes", "popup ok");
+			app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#1", "load HistoryRoundStats");  // the server's answer for a free member
+			Assert.Contains("有料会員登録が必要です", app.Popup);
+			using (App paid = Paid(server, app))
+			{
+				string stats = paid.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#1", "send HistoryRound OnClickStatsButton", "show");
+				Assert.Equal("HistoryRoundStats", paid.Scene);
+				// 88 on par 72: par on, par kept and a birdie on 1 hole of 18 (6%); handicap (88 - 72) x 0.8
+				foreach (string s in new[] { "Round\n    Player  Text \"1\"", "BestScore\n    Player  Text \"88\"", "Average\n    Player  Text \"88.0\"",
+					"Handi\n    Player  Text \"12.8\"", "Par_On\n    Player  Text \"6%\"", "Par_Keep\n    Player  Text \"6%\"", "Birdy\n    Player  Text \"6%\"",
+					"Eagle\n    Player  Text \"0%\"", "Pat\n    Player  Text \"2.00\"", "Recover\n    Player  Text \"0%\"" })
+					Assert.Contains(s, stats.Replace("\r", ""));
+				paid.Run("click Return_Button");
+				Assert.Equal("HistoryRound", paid.Scene);
+				Assert.Empty(paid.Errors);
+			}
+		}
+
+		[Fact]
 		public void StatsAskAFreeMemberToJoinAndShowAPaidMembersAverages()
 		{
 			App app = TwoRounds(server);

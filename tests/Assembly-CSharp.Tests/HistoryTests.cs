@@ -287,7 +287,7 @@ namespace AppTests
 			string compe = (string)app.Static("RoundData", "CompeSeq");
 			app.Run("send MenuButton OnClickNavi", "send Navi OnClickBunkerButton", "send Navi OnClickObButton", "send Navi OnClickPenaButton", "send Navi OnClickScore");
 			PlayAndEnd(app, 0);
-			// hole 1's tee shot as the navi's shot points would send it (TeeShotSelect, which picks the club, has no script here)
+			// hole 1's tee shot as the navi's shot points would send it
 			Post(server, app, "v2RoundScore/inputScore", new { compe_seq = compe, group_id = "A", member_list = new[] { new { mem_no = app.Static("OwnerData", "MemberID"),
 				score_list = new Dictionary<string, object> { ["1"] = new { tee_off_club_class = "1", fair_class = "20", dr_yds = "245" } } } } });
 			using (App paid = Paid(server, app))

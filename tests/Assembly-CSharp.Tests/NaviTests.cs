@@ -106,7 +106,7 @@ namespace AppTests
 				app.Run(OnHole1, "send Navi OnClickGpsEntryButton", "send Navi OnClickSetPointButton 1");
 				Assert.Equal("TeeShotSelect", app.Scene);
 				Assert.Equal("Stopped", Location(app).GetType().GetProperty("status").GetValue(Location(app)).ToString());  // GPS stops with the navi
-				app.Run("send DefaultButton OnClickReturn Navi", OnHole1Further, "send Navi OnClickGpsEntryButton", "send Navi OnClickSetPointButton2 10",
+				app.Run("click Return_Button", OnHole1Further, "send Navi OnClickGpsEntryButton", "send Navi OnClickSetPointButton2 10",
 					"send Navi OnClickGpsEntryButton", "send Navi OnClickSetPointButton 3");
 				string shots = app.Run("show");
 				Assert.Contains("3打目登録削除", shots);
@@ -145,6 +145,28 @@ namespace AppTests
 				Assert.Contains("HoleNum_Text  Text \"18\"", app.Run("drag 560 1000 480 1000", "drag 560 1000 480 1000", "show"));  // back past hole 1
 				Assert.Contains("HoleText  Text \"18\"", app.Run("send Navi OnClickScore", "show"));
 				Assert.Equal("RoundScore", app.Scene);
+				Assert.Empty(app.Errors);
+			}
+		}
+
+		[Fact]
+		public void TeeShotClubIsPickedFromTheBagAndShownOnTheNaviAndBothScoreCards()
+		{
+			using (App app = ScoreTests.StartRound(server, "加藤", "春の会", "みどり野"))
+			{
+				app.Run("send MenuButton OnClickNavi", "send Navi OnClickGpsEntryButton", "send Navi OnClickSetPointButton 1");
+				Assert.Equal("TeeShotSelect", app.Scene);
+				string navi = app.Run("click ClubButtonPrefub(Clone)#5", "show").Replace("\r", "");  // the default bag's fifth club
+				Assert.Contains("TeeShotClub_Image\n  Text  Text \"5U\"", navi);
+				app.Run("drag 480 1000 560 1000", "send Navi OnClickGpsEntryButton", "send Navi OnClickSetPointButton 1", "click Return_Button");  // hole 2: no club
+				Assert.Contains("TeeShotClub_Image\n  Text  Text \"--\"", app.Run("show").Replace("\r", ""));
+				string card = app.Run("send Navi OnClickScore", "send RoundScore OnClickScoreCard", "show").Replace("\r", "");
+				Assert.Contains("TeeShot1\n  Text  Text \"5U\"", card);
+				Assert.Contains("TeeShot2\n  Text  Text \"\"", card);
+				app.Run("send ScoreCard OnClickReturn");
+				HistoryTests.PlayAndEnd(app, 0);
+				string past = app.Run("send Top OnClickRoundHistory", "click ListButtonPrefub(Clone)#1", "send HistoryRound OnClickScoreButton", "show");
+				Assert.Contains("TeeShot1\n  Text  Text \"5U\"", past.Replace("\r", ""));  // from the server
 				Assert.Empty(app.Errors);
 			}
 		}

@@ -42,7 +42,7 @@ namespace AppTests
 			app.Run("send SimulationStart OnClickAutoInput " + autoScore, "click Next_Button");
 			Assert.Equal("RoundScore", app.Scene);
 			Assert.Equal(18, Directory.GetFiles(Path.Combine(app.DataDir, "persistent", "files"), "1001_*.png").Length);
-			app.Run("send MenuButton OnClickNavi", "send Navi OnClickGpsEntryButton", "send Navi OnClickSetPointButton 1", "send DefaultButton OnClickReturn Navi");
+			app.Run("send MenuButton OnClickNavi", "send Navi OnClickGpsEntryButton", "send Navi OnClickSetPointButton 1", "click Return_Button");
 			return app;
 		}
 

@@ -999,7 +999,7 @@ public class NaviDisp : MonoBehaviour
                 {
                     PowerGage.TouchPlayMode = true;
                     PowerGage.DispFlagTbl[t_hole] = true;
-                    if (MapDisp.NextPosX > 0)
+                    if (MapDisp.DispNextPos)
                     {
                         m_powerGage.SetTouchGameMode(
                             MapDisp.MyWorldX,
@@ -1107,7 +1107,7 @@ public class NaviDisp : MonoBehaviour
             {
                 PowerGage.TouchPlayMode = true;
                 PowerGage.DispFlagTbl[t_hole] = true;
-                if (MapDisp.NextPosX > 0)
+                if (MapDisp.DispNextPos)
                 {
                     m_powerGage.SetTouchGameMode(
                         MapDisp.MyWorldX,

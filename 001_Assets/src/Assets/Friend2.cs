@@ -216,19 +216,23 @@ public class Friend2 : MonoBehaviour
 				//会員のみ
 				if (playerID.Length < 9)
 				{
+					Destroy(listObject);
 					startIndex++;
 					skipCount++;
 					return;
 				}
+				startIndex++;
 				break;
 			case 2:
 				//非会員のみ
 				if (playerID.Length >= 9)
 				{
+					Destroy(listObject);
 					startIndex++;
 					skipCount++;
 					return;
 				}
+				startIndex++;
 				break;
 			default:
 				break;
@@ -726,6 +730,11 @@ public class Friend2 : MonoBehaviour
 
 		isEdit = false;
 		GameObject.Find("EditText").GetComponent<Text>().text = "編集";
+
+		foreach (Transform childTransform in GameObject.Find("Scroll_List").transform)
+		{
+			Destroy(childTransform.gameObject);
+		}
 
 		startIndex = 0;
 		skipCount = 0;

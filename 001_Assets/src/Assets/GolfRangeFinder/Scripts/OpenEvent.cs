@@ -91,6 +91,12 @@ public class OpenEvent : MonoBehaviour
 			Popup.PopupMessageBox( "サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine + "何度も続くようであれば開発元に連絡してください。" );
 			return;
 		}
+		// 該当データ有り？
+		if( result != 0 ){
+			Debug.LogError( "ListOpenEventでresultが0じゃなかったよ！["+ dic["result"] +"]" );
+			Popup.PopupMessageBox( "サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine + "何度も続くようであれば開発元に連絡してください。" );
+			return;
+		}
 
 		eventList = dic["event_list"] as List<object>;
 
@@ -201,7 +207,7 @@ public class OpenEvent : MonoBehaviour
 
 		Dictionary< string, object > list = eventList[i] as Dictionary< string, object >;
 		foreach( string key in list.Keys ){
-			Debug.Log( key + "->" + list[key].ToString() );
+			Debug.Log( key + "->" + list[key] );
 		}
 
         // 静的フィールドデータの初期化
@@ -257,7 +263,7 @@ public class OpenEvent : MonoBehaviour
 	{
 		var dic = Json.Deserialize( www.text ) as Dictionary< string, object >;
 		foreach( string key in dic.Keys ){
-			Debug.Log( "[] " + key + " -> " +  dic[key].ToString() );
+			Debug.Log( "[] " + key + " -> " +  dic[key] );
 		}
 		// 正しいデータが返ってきている？
 		if( !dic.ContainsKey( "result" ) ){

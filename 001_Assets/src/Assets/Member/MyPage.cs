@@ -242,20 +242,22 @@ public class MyPage : MonoBehaviour
 		// 全部ログ表示
 		foreach (var key in dict.Keys)
 		{
-			Debug.Log(key + " -> " + dict[key].ToString());
+			Debug.Log(key + " -> " + dict[key]);
 		}
 
 		// データが取れてない
 		if (!dict.ContainsKey("result"))
 		{
 			Debug.LogError("MyPageのレスポンスデータにresult無いけどどうなってんの？");
+			Popup.StopIndicator ();
 			return;
 		}
 
 		int result = -1;
-		if (!int.TryParse(dict["result"].ToString(), out result))
+		if (!int.TryParse(dict["result"] + "", out result))
 		{
 			Debug.LogError("MyPageのレスポンスデータ変換失敗！[" + dict["result"] + "]");
+			Popup.StopIndicator ();
 			return;
 		}
 

@@ -573,7 +573,7 @@ public class ScoreInput : MonoBehaviour {
 	{
 		int c = Mathf.FloorToInt(index / 10f); 
 		if ((string.IsNullOrEmpty(RoundData.ScoreInputFlg[c, RoundScore.Hole]) || (RoundData.ScoreInputFlg[c, RoundScore.Hole] == "0") ||
-			(RoundData.ScoreInputFlg[c, RoundScore.Hole] == OwnerData.MemberID)) || (c == 0) || (int.Parse(RoundData.MemberID[c]) < 0))
+			(RoundData.ScoreInputFlg[c, RoundScore.Hole] == OwnerData.MemberID)) || (c == 0) || (int.Parse(RoundData.MemberID[c]) <= 0))
 		{
 			int putt = 0;
 			try{

@@ -325,6 +325,7 @@ public class RoundMemo : MonoBehaviour {
 					"有料会員登録についての説明を見ますか？",
 					GoToMemberEntory, ExitMemo);
 			}
+			return;
 		}
 		
 		s_strSaveMemo = dic["memo"].ToString();

@@ -318,6 +318,8 @@ public class RoundSearch : MonoBehaviour
 
         switch (retCode)
         {
+            case 0: // 成功
+                break;
             case -2:
                 Popup.PopupMessageBox("同じゴルフ場が選択されていないため、ラウンドを共有できません。");
                 break;

@@ -163,6 +163,9 @@ namespace AppTests
 				app.Run("send LeaderBoardDN OnClickGross", "send LeaderBoard OnClickDracon");
 				Assert.DoesNotContain("failDraconJson", File.ReadAllText(prefs));
 				Assert.Equal(new[] { "1 鈴木 230" }, Rows(app.Run("show")));  // now from the server
+				// opened on the near pin, which has no hole here, then switched to the drive contest
+				Assert.Contains("InputButton  Button (disabled)", app.Run("send LeaderBoardDN OnClickGross", "send LeaderBoard OnClickNearPin", "show"));
+				Assert.Contains("InputButton  Button\n", app.Run("send LeaderBoardDN OnClickDracon", "show").Replace("\r", ""));
 			}
 		}
 	}

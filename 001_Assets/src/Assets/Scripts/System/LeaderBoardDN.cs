@@ -588,6 +588,12 @@ public class LeaderBoardDN : MonoBehaviour
         // リストビューにデータをセット
         List<object> dataList = dateList;
 
+        // リスト要素削除
+        foreach (Transform child in GameObject.Find("Scroll_List").transform)
+        {
+            Destroy(child.gameObject);
+        }
+
         Transform contentTransform = GameObject.Find("Scroll_List").transform;
 
         Dictionary<string, string>[] teeList = DBUtil.GetTeeList(GolfCourseData.GolfCourseID);
@@ -2190,6 +2196,7 @@ public class LeaderBoardDN : MonoBehaviour
         }
 
         isNearpin = true;
+        GameObject.Find("InputImage").transform.FindChild("InputButton").GetComponent<Button>().interactable = hole != -1;
         SetHole();
 
         // リスト判定
@@ -2272,6 +2279,7 @@ public class LeaderBoardDN : MonoBehaviour
         }
 
         isNearpin = false;
+        GameObject.Find("InputImage").transform.FindChild("InputButton").GetComponent<Button>().interactable = hole != -1;
         SetHole();
 
         // リスト判定

@@ -92,7 +92,7 @@ public class Splash : MonoBehaviour
         Dictionary<string, object> dict_info = Json.Deserialize(www.text) as Dictionary<string, object>;
         foreach (string s in dict_info.Keys)
         {
-			Debug.Log("[CheckDevice] " + s + " -> " + dict_info[s].ToString());
+			Debug.Log("[CheckDevice] " + s + " -> " + dict_info[s]);
         }
 		
 		if( !dict_info.ContainsKey("result") )
@@ -328,7 +328,7 @@ public class Splash : MonoBehaviour
 		Dictionary<string, object> dict_info = Json.Deserialize(www.text) as Dictionary<string, object>;
         foreach (string s in dict_info.Keys)
         {
-			Debug.Log("[getProfile] " + s + " -> " + dict_info[s].ToString());
+			Debug.Log("[getProfile] " + s + " -> " + dict_info[s]);
         }
 		
 		if( !dict_info.ContainsKey("result") )

@@ -1164,7 +1164,7 @@ public class HistoryLeaderBoard : MonoBehaviour {
 			}
 		}else{
 			if(m_panelCount > WINDOW_HEIGHT_PER_BOARD && m_myRank >= 0) {
-				if((m_panelCount - m_myRank) > WINDOW_HEIGHT_PER_BOARD) {
+				if((m_panelCount - (m_myRank - m_listTopRank)) > WINDOW_HEIGHT_PER_BOARD) {
 					num_ = 1.0f - ((float)(m_myRank - m_listTopRank) / (float)(m_panelCount - WINDOW_HEIGHT_PER_BOARD));
 				}else{
 					num_ = 0.0f;

@@ -59,6 +59,7 @@ namespace AppTests
 		[Fact]
 		public void HomeShowsVersionNewsAndFreeIconAndSavesClubDistances()
 		{
+			string dir;
 			using (App app = Register(server, "高橋", "たか"))
 			{
 				string screen = app.Run("show");
@@ -68,7 +69,12 @@ namespace AppTests
 				Assert.Contains("InviteImage  Image (hidden)", screen);
 				Assert.Contains("\"clubDist1W\"", File.ReadAllText(Path.Combine(app.DataDir, "persistent", "PlayerPrefs.json")));
 				Assert.Empty(app.Errors);
+				dir = app.DataDir;
 			}
+			server.AppVersion = "0.9.0.1";  // the app (1.0.0) is newer than the store's
+			using (App again = new App(server, dir)) Assert.Null(again.Popup);
+			server.AppVersion = "1.0.0.1";
+			using (App again = new App(server, dir)) Assert.Contains("ストアに最新バージョンがあります。", again.Popup);
 		}
 
 		[Fact]

@@ -113,6 +113,7 @@ public class Top: MonoBehaviour {
 		string[] serverVersion = packet["value"].ToString().Split('.');
 		string[] appVersion = MobilePlugins.GetAppVersion().Split('.');
 		bool isUpdate = false;
+		bool isAppNewer = false;
 		for(int i = 0 ; i < Mathf.Min(serverVersion.Length, appVersion.Length) ; i++){
 			int serverVer = int.Parse(serverVersion[i]);
 			int apVer = int.Parse(appVersion[i]);
@@ -121,11 +122,12 @@ public class Top: MonoBehaviour {
 				break;
 			}else{
 				if(serverVer < apVer){
+					isAppNewer = true;
 					break;
 				}
 			}
 		}
-		if(!isUpdate){
+		if(!isUpdate && !isAppNewer){
 			//バージョンが上回っていた時の処理
 			if(serverVersion.Length > appVersion.Length){
 				isUpdate = true;
@@ -556,6 +558,11 @@ public class Top: MonoBehaviour {
 				Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine + "何度も続くようであれば開発元に連絡してください。");
 				return;
 			}else{
+				if(result != 0){
+					Debug.LogError("GetClubSetでresultが0じゃなかったよ！[" + packet["result"] + "]");
+					Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine + "何度も続くようであれば開発元に連絡してください。");
+					return;
+				}
 				Dictionary<string, object> club_list = packet["club_list"] as Dictionary<string, object>;
 					foreach(string key in club_list.Keys) {
 						Dictionary<string, object> clubData = club_list[key] as Dictionary<string, object>;

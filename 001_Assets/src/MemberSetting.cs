@@ -363,6 +363,7 @@ public class MemberSetting : MonoBehaviour {
 					};
 					API.LinkEvent(this,barg,Maintenance,NetworkDisable,Timeout,LinkEventSuccess,LinkEventFail);
 				}
+				return;
 			}
 			List<object> outDrList	= new List<object>();
 			List<object> inDrList	= new List<object>();
@@ -430,6 +431,7 @@ public class MemberSetting : MonoBehaviour {
 				};
 				API.LinkEvent(this,barg,Maintenance,NetworkDisable,Timeout,LinkEventSuccess,LinkEventFail);
 			}
+			return;
 		}
 		List<object> outDrList	= new List<object>();
 		List<object> inDrList	= new List<object>();

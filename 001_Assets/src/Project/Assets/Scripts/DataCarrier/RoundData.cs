@@ -566,7 +566,7 @@ public static class RoundData
 							}
 						}
 						// サンドセーブフラグを取得
-						if (score[i, j] > 0 && putt[i, j] >= 0 && sandSaveFlg[j] != (putt[i, j] <= 1))
+						if (guardBunkerFlg[j] && score[i, j] > 0 && putt[i, j] >= 0 && sandSaveFlg[j] != (putt[i, j] <= 1))
 						{
 							sandSaveFlg[j] = putt[i, j] <= 1;
 							updateFlg[j] = true;

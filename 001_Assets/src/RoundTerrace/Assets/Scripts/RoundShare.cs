@@ -509,7 +509,7 @@ public class RoundShare : UnityEngine.MonoBehaviour
         var resultData = MiniJSON.Json.Deserialize(www.text) as System.Collections.Generic.Dictionary<string, object>;
         foreach (string key in resultData.Keys)
         {
-            Debug.Log("[InputRound] " + key + " -> " + resultData[key].ToString());
+            Debug.Log("[InputRound] " + key + " -> " + resultData[key]);
         }
 
         //result

@@ -97,7 +97,7 @@ public class NameEntry : MonoBehaviour
 		
 		foreach(var key in dict.Keys) 
 		{
-			Debug.Log ( key + " -> " + dict[key].ToString ());
+			Debug.Log ( key + " -> " + dict[key]);
 		}
 
 		if(!dict.ContainsKey("result"))

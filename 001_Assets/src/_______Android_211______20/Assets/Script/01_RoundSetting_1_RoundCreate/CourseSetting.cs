@@ -545,7 +545,7 @@ public class CourseSetting : MonoBehaviour {
 				}
 			}
 			foreach (var key in course.Keys) {
-				UnityEngine.Debug.Log("[GetGolfData][course]" + key + " -> " + course[key].ToString());
+				UnityEngine.Debug.Log("[GetGolfData][course]" + key + " -> " + course[key]);
 			}
 		}
 		var parList = new int[frontPar.Length + backPar.Length];

@@ -241,14 +241,14 @@ public class LeaderBoardRanking : MonoBehaviour {
 					if(iX == iY) {
 						//ネームすら登録されてない存在かどうか
 						if(xCheck.ContainsKey("now_play_data")) {
-							return -1;
+							return yCheck.ContainsKey("now_play_data") ? 0 : -1;
 						}
 						if (yCheck.ContainsKey ("now_play_data")) { //xかyのどちらかが今あるプレイヤー
 							return 1;
 						}
 						if(xCheck["mem_name"] == null) {
 							//Nameがないとしても詰めておかないといけない
-							return -1;
+							return yCheck["mem_name"] == null ? 0 : -1;
 						}
 						if(yCheck["mem_name"] == null) {
 							return 1;
@@ -292,6 +292,9 @@ public class LeaderBoardRanking : MonoBehaviour {
 
 				if(temp.ContainsKey("now_play_data")) {
 					leaderBoardList.RemoveAt(i);
+					if(i >= leaderBoardList.Count) {
+						break;
+					}
 					temp = leaderBoardList[i] as Dictionary<string, object>;
 				}
 

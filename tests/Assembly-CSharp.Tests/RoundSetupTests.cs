@@ -100,6 +100,9 @@ namespace AppTests
 				Assert.Equal("RoundCreate", app.Scene);
 				Assert.Contains("検索語句が空です。", app.Run("send RoundCreate OnClickGolfCourse", "send GolfCourseSelect OnClickSearch"));
 				Assert.Contains("検索結果が0件です。", app.Run("popup ok", "set SearchBar zzz", "send GolfCourseSelect OnClickSearch"));
+				string found = app.Run("popup ok", "set SearchBar 長野", "send GolfCourseSelect OnClickSearch", "show");  // by address; the closed course is not listed
+				Assert.Single(found.Split('\n'), l => l.Contains("AddressText"));
+				Assert.Contains("ひばり高原", found);
 			}
 		}
 

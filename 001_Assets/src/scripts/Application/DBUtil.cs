@@ -395,7 +395,7 @@ public static class DBUtil
 			SQLiteDatabase sqlDB = new SQLiteDatabase(files[i]);
 
 			// ゴルフ場リスト
-			string sql = "SELECT * FROM ms_golf_course_ds WHERE del_flg = 0 AND golf_course_name LIKE '%" + EscapeSql(searchString) + "%' OR golf_course_address LIKE '%" + EscapeSql(searchString) + "%' OR golf_course_kana LIKE '%" + EscapeSql(KataHira.ToKatakana(searchString)) + "%' OR golf_course_kana LIKE '%" + EscapeSql(KataHira.ToHiragana(searchString)) + "%' LIMIT " + MaxNum.ToString();
+			string sql = "SELECT * FROM ms_golf_course_ds WHERE del_flg = 0 AND (golf_course_name LIKE '%" + EscapeSql(searchString) + "%' OR golf_course_address LIKE '%" + EscapeSql(searchString) + "%' OR golf_course_kana LIKE '%" + EscapeSql(KataHira.ToKatakana(searchString)) + "%' OR golf_course_kana LIKE '%" + EscapeSql(KataHira.ToHiragana(searchString)) + "%') LIMIT " + MaxNum.ToString();
 
 			Dictionary<string,System.Collections.Generic.List<object>> resultDict = sqlDB.ExecuteQuery(sql);
 
@@ -442,7 +442,7 @@ public static class DBUtil
     	Array.Sort(files, fileUpdateComparer);
     	List<Dictionary<string,string>> results = new List<Dictionary<string, string>>();
     	SQLiteDatabase sqlDB = new SQLiteDatabase(files[0]);
-    	string sql = "SELECT * FROM ms_golf_course_ds WHERE del_flg = 0 AND golf_course_name LIKE '%" + EscapeSql(searchString) + "%' OR golf_course_address LIKE '%" + EscapeSql(searchString) + "%' OR golf_course_kana LIKE '%" + EscapeSql(KataHira.ToKatakana(searchString)) + "%' OR golf_course_kana LIKE '%" + EscapeSql(KataHira.ToHiragana(searchString)) + "%'";
+    	string sql = "SELECT * FROM ms_golf_course_ds WHERE del_flg = 0 AND (golf_course_name LIKE '%" + EscapeSql(searchString) + "%' OR golf_course_address LIKE '%" + EscapeSql(searchString) + "%' OR golf_course_kana LIKE '%" + EscapeSql(KataHira.ToKatakana(searchString)) + "%' OR golf_course_kana LIKE '%" + EscapeSql(KataHira.ToHiragana(searchString)) + "%')";
     	Dictionary<string,System.Collections.Generic.List<object>> resultDict = sqlDB.ExecuteQuery(sql);
 		string FirstKey = resultDict.Keys.ElementAt(0).ToString();
 		int end = Mathf.Min(resultDict[FirstKey].Count,index+100);

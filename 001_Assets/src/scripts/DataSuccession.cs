@@ -229,6 +229,12 @@ public class DataSuccession : MonoBehaviour {
 			return;			
 		}
 		
+		if(result != 0){
+			Debug.LogError("CheckDeviceでresultが0じゃなかったよ！["+ dict["result"] +"]");
+			Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine + "何度も続くようであれば開発元に連絡してください。", null);
+			return;
+		}
+
 		OwnerData.Name = dict["score_card_nm"].ToString();
 		OwnerData.NickName = dict["ranking_nm"].ToString();
 		OwnerData.OpenMemberID = dict["player_id"].ToString();

@@ -216,7 +216,12 @@ public class HistoryNavi : MonoBehaviour {
 			return;
 		}
 		//----- 同伴時プレイヤー情報 -----
-		List<object> lstMemList = dicJson[ "member_list" ] as List<object>;
+		List<object> lstMemList = dicJson.ContainsKey( "member_list" ) ? dicJson[ "member_list" ] as List<object> : null;
+		if( lstMemList == null ) {
+			Debug.LogError( "InputScoreでmember_listが返ってないよ！[" + result + "]" );
+			Popup.PopupMessageBox( "サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine + "何度も続くようであれば開発元に連絡してください。" , null );
+			return;
+		}
 		for( int i = 0; i < lstMemList.Count; i++ ) {
 			Dictionary<string, object> dicMemList = lstMemList[ i ] as Dictionary<string, object>;
 			RoundData.MemberID[ i ] = dicMemList[ "mem_no" ].ToString();

@@ -563,7 +563,7 @@ public class MemberSetting : MonoBehaviour {
 	private void LinkEventSuccess(WWW www) {
 		Dictionary<string,object>   retdata	= MiniJSON.Json.Deserialize(www.text) as Dictionary<string,object>;
 		foreach(string key in retdata.Keys) {
-			Debug.Log("[InputRound] " + key + " -> " + retdata[key].ToString());
+			Debug.Log("[InputRound] " + key + " -> " + retdata[key]);
 		}
 		if(!retdata.ContainsKey("result")) {
 			Debug.LogError("InputRoundでresultが返ってないよ！");
@@ -716,7 +716,7 @@ public class MemberSetting : MonoBehaviour {
 	private void UpdateSuccess(WWW www) {
 		Dictionary<string,object>   retdata	= MiniJSON.Json.Deserialize(www.text) as Dictionary<string,object>;
 		foreach(string key in retdata.Keys) {
-			Debug.Log("[UpdateMember] " + key + " -> " + retdata[key].ToString());
+			Debug.Log("[UpdateMember] " + key + " -> " + retdata[key]);
 			if(retdata[key].ToString().Contains("List")) {
 				List<object> array				= retdata[key] as List<object>;
 				foreach(object item in array) {

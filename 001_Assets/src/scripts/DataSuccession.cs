@@ -109,7 +109,7 @@ public class DataSuccession : MonoBehaviour {
 		var dict = Json.Deserialize(www.text) as Dictionary<string, object>;
 
 		foreach (var key in dict.Keys) {
-			Debug.Log("[DataSuccession] " + key + " -> " + dict[key].ToString());
+			Debug.Log("[DataSuccession] " + key + " -> " + dict[key]);
 		}
 
 		// 処理結果を取り出す（異常）
@@ -212,7 +212,7 @@ public class DataSuccession : MonoBehaviour {
 		var dict = Json.Deserialize(www.text) as Dictionary<string, object>;
 
 		foreach (var key in dict.Keys) {
-			Debug.Log("[CheckDevice] " + key + " -> " + dict[key].ToString());
+			Debug.Log("[CheckDevice] " + key + " -> " + dict[key]);
 		}
 		
 		// 処理結果を取り出す（異常）

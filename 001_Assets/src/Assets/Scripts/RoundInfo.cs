@@ -653,7 +653,7 @@ public class RoundInfo : MonoBehaviour
                 }
             }
             foreach (string key in data.Keys) {
-                Debug.Log("[GetGolfData][course]" + key + " -> " + data[key].ToString());
+                Debug.Log("[GetGolfData][course]" + key + " -> " + data[key]);
             }
         }
 

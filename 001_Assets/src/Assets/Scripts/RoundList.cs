@@ -88,7 +88,7 @@ public class RoundList : MonoBehaviour {
 
 		foreach (string key in dic.Keys)
 		{
-			Debug.Log("[RoundList] " + key + " -> " + dic[key].ToString());
+			Debug.Log("[RoundList] " + key + " -> " + dic[key]);
 		}
 
 		//keyがない等のエラーの場合ははじく
@@ -708,7 +708,7 @@ public class RoundList : MonoBehaviour {
 
 		foreach (string key in dic.Keys)
 		{
-			Debug.Log("[RoundList] " + key + " -> " + dic[key].ToString());
+			Debug.Log("[RoundList] " + key + " -> " + dic[key]);
 		}
 
 		//keyがない等のエラーの場合ははじく

@@ -91,7 +91,7 @@ public class RoundSearch : MonoBehaviour
         var dict = MiniJSON.Json.Deserialize(www.text) as Dictionary<string, object>;
         foreach (string key in dict.Keys)
         {
-            Debug.Log("[] " + key + " -> " + dict[key].ToString());
+            Debug.Log("[] " + key + " -> " + dict[key]);
         }
 
         if (!dict.ContainsKey("result"))
@@ -298,7 +298,7 @@ public class RoundSearch : MonoBehaviour
         var dict = MiniJSON.Json.Deserialize(www.text) as Dictionary<string, object>;
         foreach (string key in dict.Keys)
         {
-            Debug.Log("[LinkEvent] " + key + " -> " + dict[key].ToString());
+            Debug.Log("[LinkEvent] " + key + " -> " + dict[key]);
         }
 
         if (!dict.ContainsKey("result"))

@@ -514,7 +514,7 @@ public class SimulationStart : MonoBehaviour
 
             foreach (string key in data.Keys)
             {
-                Debug.Log("[GetGolfData][course]" + key + " -> " + data[key].ToString());
+                Debug.Log("[GetGolfData][course]" + key + " -> " + data[key]);
             }
             yield return null;
         }
@@ -791,7 +791,7 @@ public class SimulationStart : MonoBehaviour
 
             foreach (string key in data.Keys)
             {
-                Debug.Log("[GetGolfData][course]" + key + " -> " + data[key].ToString());
+                Debug.Log("[GetGolfData][course]" + key + " -> " + data[key]);
             }
         }
 
@@ -1082,7 +1082,7 @@ public class SimulationStart : MonoBehaviour
 
             foreach (string key in data.Keys)
             {
-                Debug.Log("[GetGolfData][course]" + key + " -> " + data[key].ToString());
+                Debug.Log("[GetGolfData][course]" + key + " -> " + data[key]);
             }
 
             yield return null;

@@ -394,7 +394,7 @@ public class HistoryLeaderBoard : MonoBehaviour {
 		Dictionary<string, object> event_ = Json.Deserialize(www.text) as Dictionary<string, object>;
 		foreach (string key_ in event_.Keys)
 		{
-			Debug.Log("[LeaderBoard] " + key_ + " -> " + event_[key_].ToString());
+			Debug.Log("[LeaderBoard] " + key_ + " -> " + event_[key_]);
 		}
 
 		if (!event_.ContainsKey("result"))
@@ -740,7 +740,7 @@ public class HistoryLeaderBoard : MonoBehaviour {
 
 		Dictionary<string, object> data_ = Json.Deserialize(www.text) as Dictionary<string, object>;
 		foreach (string key_ in data_.Keys) {
-			Debug.Log("[Driver Contest] " + key_ + " -> " + data_[key_].ToString());
+			Debug.Log("[Driver Contest] " + key_ + " -> " + data_[key_]);
 		}
 
 		if (!data_.ContainsKey("result")) {

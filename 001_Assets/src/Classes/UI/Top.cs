@@ -171,7 +171,7 @@ public class Top: MonoBehaviour {
 		Dictionary<string, object> packet = Json.Deserialize(www.text) as Dictionary<string, object>;
 		//中身の確認だよ
 		foreach(string key in packet.Keys) {
-			Debug.Log("[DataSuccession] " + key + " -> " + packet[key].ToString());
+			Debug.Log("[DataSuccession] " + key + " -> " + packet[key]);
 		}
 
 		if(!packet.ContainsKey("result")){

@@ -170,7 +170,7 @@ public class Setting : MonoBehaviour {
 	private void ResetDeviceSuccess(WWW www){
 		var dict = Json.Deserialize (www.text) as Dictionary<string, object>;
 		foreach (var key in dict.Keys) {
-			Debug.Log(key + " -> " + dict[key].ToString());
+			Debug.Log(key + " -> " + dict[key]);
 		}
 		var isError = false;
 		if (!dict.ContainsKey ("result")) {

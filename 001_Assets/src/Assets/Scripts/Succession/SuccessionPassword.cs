@@ -118,7 +118,7 @@ public class SuccessionPassword : MonoBehaviour {
 
 		//デバッグ用　取得内容の確認
 		foreach ( string key in dict.Keys ) {
-			Debug.Log( "[DataSuccession] " + key + " -> " + dict[ key ].ToString() );
+			Debug.Log( "[DataSuccession] " + key + " -> " + dict[ key ] );
 		}
 
 		if( !dict.ContainsKey( "result" ) ) {

@@ -335,7 +335,7 @@ public class HistoryList : MonoBehaviour
 		
 		foreach (string key in data.Keys)
 		{
-			Debug.Log("[HistoryList] " + key + " -> " + data[key].ToString() );
+			Debug.Log("[HistoryList] " + key + " -> " + data[key] );
 		}
 		
 		//result:('0') 正常

@@ -132,7 +132,7 @@ public class InvitationRoundList : MonoBehaviour
 		//ResponseHeaderをLogに出力する
 		foreach (string key in json.Keys)
 		{
-			Debug.Log("[InvitationRoundList] " + key + " -> " + json[key].ToString());
+			Debug.Log("[InvitationRoundList] " + key + " -> " + json[key]);
 		}
 
 		//resultがあるかどうか

@@ -795,7 +795,7 @@ public class HistoryRound : MonoBehaviour
 				}
 			}
 			foreach( string key in course.Keys ) {
-				Debug.Log ("[GetGolfData][course]" + key +" -> " + course [key].ToString ());
+				Debug.Log ("[GetGolfData][course]" + key +" -> " + course [key]);
 			}
 		}
 		int[] YdsOutIn = new int[(YdsOut.Length)+(YdsIn.Length)];
@@ -935,7 +935,7 @@ public class HistoryRound : MonoBehaviour
 				}
 			}
 			foreach( string key in course.Keys ) {
-				Debug.Log ("[GetGolfData][course]" + key +" -> " + course [key].ToString ());
+				Debug.Log ("[GetGolfData][course]" + key +" -> " + course [key]);
 			}
 		}
 		int[] YdsOutIn = new int[(YdsOut.Length)+(YdsIn.Length)];
@@ -1087,7 +1087,7 @@ public class HistoryRound : MonoBehaviour
 				}
 			}
 			foreach( string key in course.Keys ) {
-				Debug.Log ("[GetGolfData][course]" + key +" -> " + course [key].ToString ());
+				Debug.Log ("[GetGolfData][course]" + key +" -> " + course [key]);
 			}
 		}
 		int[] YdsOutIn = new int[(YdsOut.Length)+(YdsIn.Length)];

@@ -902,6 +902,7 @@ public class SimulationStart : MonoBehaviour
         if (apiResult != 0)
         {
             Debug.LogError("GetGolfDataでresultが0じゃなかったよ！[" + resData["result"] + "]");
+            Popup.StopIndicator();
             return;
         }
 

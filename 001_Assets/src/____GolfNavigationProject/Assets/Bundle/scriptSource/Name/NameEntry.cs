@@ -103,6 +103,7 @@ public class NameEntry : MonoBehaviour
 		if(!dict.ContainsKey("result"))
 		{
 			Debug.LogError("InputProfileのレスポンスデータにresult無いけどどうなってんの？");
+			Popup.StopIndicator ();
 			return;
 		}
 			
@@ -110,6 +111,7 @@ public class NameEntry : MonoBehaviour
 		if(!int.TryParse(dict["result"].ToString(), out res))
 		{
 			Debug.LogError("InputProfileのレスポンスデータ変換失敗！[" + dict["result"] + "]");
+			Popup.StopIndicator ();
 			return;
 		}
 		

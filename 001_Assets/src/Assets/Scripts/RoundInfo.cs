@@ -937,6 +937,11 @@ public class RoundInfo : MonoBehaviour
             return;
         }
 
+        if (!resData.ContainsKey("member_list")) {
+            Debug.LogError("GetScoreでmember_listが返ってないよ！");
+            Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine + "何度も続くようであれば開発元に連絡してください。", null);
+            return;
+        }
         List<object> memberList = resData["member_list"] as List<object>;
 
         for (int idx = 0; idx < Mathf.Min(PLAYER_MAX, memberList.Count); ++idx) {

@@ -757,6 +757,11 @@ public class LeaderBoard : MonoBehaviour
 			return ;
 		}
 
+		if( !json.ContainsKey( "member_list" ) ) {
+			Debug.LogError( "InputScoreでmember_listが返ってないよ！" );
+			Popup.PopupMessageBox( "サーバーから正しく値を取得できませんでした。" + Environment.NewLine + "何度も続くようであれば開発元に連絡してください。" );
+			return ;
+		}
 		List<object> memberList = json["member_list"] as List<object>;
 		for( int i = 0; i < RoundData.MemberID.Length; ++i ) {
 			if( i >= memberList.Count ) {
@@ -831,6 +836,11 @@ public class LeaderBoard : MonoBehaviour
 			return ;
 		}
 
+		if( !json.ContainsKey( "member_list" ) ) {
+			Debug.LogError( "InputScoreでmember_listが返ってないよ！" );
+			Popup.PopupMessageBox( "サーバーから正しく値を取得できませんでした。" + Environment.NewLine + "何度も続くようであれば開発元に連絡してください。" );
+			return ;
+		}
 		List<object> memberList = json["member_list"] as List<object>;
 		for( int i = 0; i < RoundData.MemberID.Length; ++i ) {
 			if( i >= memberList.Count ) {

@@ -2117,6 +2117,12 @@ public class LeaderBoardDN : MonoBehaviour
         }
 
         // スコアデータ更新
+        if (!rs.ContainsKey("member_list"))
+        {
+            Debug.LogError("InputScoreでmember_listが返ってないよ！");
+            Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + Environment.NewLine + "何度も続くようであれば開発元に連絡してください。", null);
+            return;
+        }
         List<object> memberList = rs["member_list"] as List<object>;
         for (int i = 0; i < RoundData.MemberID.Length; i++)
         {
@@ -2554,6 +2560,12 @@ public class LeaderBoardDN : MonoBehaviour
         }
 
         // スコアデータ更新
+        if (!rs.ContainsKey("member_list"))
+        {
+            Debug.LogError("InputScoreでmember_listが返ってないよ！");
+            Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + Environment.NewLine + "何度も続くようであれば開発元に連絡してください。", null);
+            return;
+        }
         List<object> memberList = rs["member_list"] as List<object>;
         for (int i = 0; i < RoundData.MemberID.Length; i++)
         {

@@ -349,6 +349,14 @@ public class Splash : MonoBehaviour
 			return;
 		}
 		
+		if( nResult != 0 )
+		{
+			Debug.LogError("getProfileでresultが0じゃなかったよ！["+dict_info["result"]+"]");
+			
+			Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。"+System.Environment.NewLine+"何度も続くようであれば開発元に連絡してください。", SendCheckDevice );
+			return;
+		}
+		
 		OwnerData.Name = dict_info["score_card_nm"].ToString();
 		OwnerData.NickName = dict_info["ranking_nm"].ToString();
 		OwnerData.OpenMemberID = dict_info["player_id"].ToString();

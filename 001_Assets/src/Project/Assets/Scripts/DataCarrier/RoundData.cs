@@ -765,6 +765,12 @@ public static class RoundData
 				return;
 			}
 		}
+		if (!res.ContainsKey("member_list"))
+		{
+			Debug.LogError("ListRoundでmember_listが返ってないよ！");
+			Popup.PopupMessageBox(@"サーバーから正しく値を取得できませんでした。" + Environment.NewLine + "何度も続くようであれば開発元に連絡してください。", null);
+			return;
+		}
 		SetUpdateScore(www);
 		if(Array.IndexOf(updateFlg, true) >= 0)
 		{

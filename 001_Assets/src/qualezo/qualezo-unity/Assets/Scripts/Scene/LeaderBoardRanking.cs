@@ -920,6 +920,11 @@ public class LeaderBoardRanking : MonoBehaviour {
 			return;
 		}
 
+		if(!dic.ContainsKey("member_list")) {
+			Debug.LogError ("InputScoreでmember_listが返ってないよ！");
+			Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine + "何度も続くようであれば開発元に連絡してください。", null);
+			return;
+		}
 		List<object> memberArr = dic ["member_list"] as List<object>;
 
 		for(int i = 0 ; i < RoundData.MemberID.Length ; i++) {
@@ -991,6 +996,11 @@ public class LeaderBoardRanking : MonoBehaviour {
 			return;
 		}
 
+		if(!dic.ContainsKey("member_list")) {
+			Debug.LogError ("InputScoreでmember_listが返ってないよ！");
+			Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine + "何度も続くようであれば開発元に連絡してください。", null);
+			return;
+		}
 		List<object> memberArr = dic ["member_list"] as List<object>;
 
 		for(int i = 0 ; i < RoundData.MemberID.Length ; i++) {

@@ -646,6 +646,12 @@ public class HistoryRound : MonoBehaviour
 			return;
 		}
 
+		if ( !gds.ContainsKey( "member_list" ) ) {
+			Debug.LogError ( "GetScoreでmember_listが返ってないよ！" );
+			Popup.PopupMessageBox ( "サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine +
+														      "何度も続くようであれば開発元に連絡してください。", null );
+			return;
+		}
 		List<System.Object> members = gds[ "member_list" ] as List<System.Object>;
 		for( int i = 0; i < members.Count; i++ ) {
 			Dictionary<string, object> member = members[i] as Dictionary<string, object>;
@@ -1274,6 +1280,12 @@ public class HistoryRound : MonoBehaviour
 			return;
 		}
 		
+		if ( !gds.ContainsKey( "member_list" ) ) {
+			Debug.LogError ( "GetScoreでmember_listが返ってないよ！" );
+			Popup.PopupMessageBox ( "サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine +
+			                       "何度も続くようであれば開発元に連絡してください。", null );
+			return;
+		}
 		List<System.Object> members = gds[ "member_list" ] as List<System.Object>;
 		for( int i = 0; i < RoundData.MemberID.Length; i++ ) {
 			if( i >= members.Count ) {

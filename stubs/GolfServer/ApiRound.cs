@@ -1,6 +1,6 @@
 // Part of the stand-in for the app's back-end server (not rebuilt here): rounds (inputRound, listRound, getRound,
 // getMember, abortRound) and a course's golf data (getGolfData, from seed.sql and holes.sql). A round keeps its groups,
-// a group its members, a member its per-hole data (Holes, "1".."18") for the score paths of later issues.
+// a group its members, a member its per-hole data (Holes, "1".."18") for the score paths (ApiScore.cs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -8,10 +8,6 @@ using Xunit;
 
 namespace AppTests
 {
-	/// <summary>
-	/// One run of the app as the player runs it: a fresh copy of the app and the engine stand-in (their statics start anew,
-	/// as in a new process), on a data folder (the device), talking to a GolfServer started in-process.
-	/// </summary>
 	/// <summary>Tests against a GolfServer of their own, started in-process on a free loopback port.</summary>
 	public abstract class ServerTests : IDisposable
 	{
@@ -25,6 +21,10 @@ namespace AppTests
 		}
 	}
 
+	/// <summary>
+	/// One run of the app as the player runs it: a fresh copy of the app and the engine stand-in (their statics start anew,
+	/// as in a new process), on a data folder (the device), talking to a GolfServer started in-process.
+	/// </summary>
 	public sealed class App : IDisposable
 	{
 		static readonly string[] Fresh = { "UnityPlayer", "Assembly-CSharp", "UnityEngine", "Plugins" };
@@ -74,7 +74,7 @@ namespace AppTests
 		public object Static(string type, string member)
 		{
 			Type t = AppType(type);
-			return (object)t.GetProperty(member)?.GetValue(null) ?? t.GetField(member)?.GetValue(null);
+			return t.GetProperty(member)?.GetValue(null) ?? t.GetField(member)?.GetValue(null);
 		}
 
 		/// <summary>Exceptions the app's scripts threw (the engine logs them and goes on, as Unity does).</summary>

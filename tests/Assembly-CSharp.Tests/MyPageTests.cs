@@ -4,7 +4,7 @@ using Xunit;
 
 namespace AppTests
 {
-	/// <summary>My page, settings, data takeover, support and notices (issue 4): from Splash, as the player runs it.</summary>
+	/// <summary>My page, settings, data takeover, support and notices: from Splash, as the player runs it.</summary>
 	public class MyPageTests : ServerTests
 	{
 		static string SetPassword(App app, string pw, string again)

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace AppTests
 {
-	/// <summary>The start (issue 3): from Splash, as the player runs it, against an in-process GolfServer.</summary>
+	/// <summary>The start: from Splash, as the player runs it, against an in-process GolfServer.</summary>
 	public class StartTests : ServerTests
 	{
 		/// <summary>A new device registers a player: Splash → FirstScene → NameEntry → Top.</summary>

@@ -605,8 +605,8 @@ public class Util
 		//文字コードを表示
 		char[] chars = afterText.ToCharArray (); // 文字ごとに変換する前の1文字ごとの文字列
 		string moji = string.Empty;
-		foreach (char hoge in chars) {
-			int num = System.Convert.ToInt32 (hoge);
+		foreach (char c in chars) {
+			int num = System.Convert.ToInt32 (c);
 			moji = string.Format ("{0:X}", num);
 		}
 		Debug.Log ("文字コード:" + moji);

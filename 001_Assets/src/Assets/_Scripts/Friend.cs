@@ -754,8 +754,8 @@ public class Friend : MonoBehaviour {
 			try{
 				if( data[key].ToString().Contains("List") ){
 					List<object> list = data [key] as List<object>;
-					foreach (object hoge in list) {
-						Dictionary<string, object> buf = hoge as Dictionary<string, object>;
+					foreach (object item in list) {
+						Dictionary<string, object> buf = item as Dictionary<string, object>;
 
 						foreach (string key2 in buf.Keys) {
 							Debug.Log("[UpdateFriend][" + key + "]" + key2 + " -> " + buf [key2].ToString ());
@@ -910,14 +910,14 @@ public class Friend : MonoBehaviour {
 					obje.transform.FindChild ("IDText").GetComponent<Text> ().text = "[ID:非会員]";
 					obje.transform.FindChild ("MemberImage").GetComponent<Image> ().enabled = false;
 				} else {
-					string funnyPoint = string.Empty;
+					string spacedPlayerNo = string.Empty;
 					for( int cnt = 0; cnt < playerNo.Length; cnt++ ){
 						if( cnt % 3 == 0 && cnt != 0 ){
-							funnyPoint += " ";
+							spacedPlayerNo += " ";
 						}
-						funnyPoint += playerNo [cnt];
+						spacedPlayerNo += playerNo [cnt];
 					}
-					obje.transform.FindChild ("IDText").GetComponent<Text> ().text = "[ID:" + funnyPoint + "]";
+					obje.transform.FindChild ("IDText").GetComponent<Text> ().text = "[ID:" + spacedPlayerNo + "]";
 					obje.transform.FindChild ("MemberImage").GetComponent<Image> ().enabled = true;
 				}
 				obje.transform.FindChild ("IDText").GetComponent<Text> ().font = FontChecker.ReturnMatchFont (obje.transform.FindChild ("IDText").GetComponent<Text> ());

@@ -253,10 +253,10 @@ public class NaviDisp : MonoBehaviour
     //ホールデータをセット
     private void SetHoleData()
     {
-        int t_star = RoundScore.Hole;
-        s_holeNum = t_star;
+        int t_hole = RoundScore.Hole;
+        s_holeNum = t_hole;
         //グリーン切り替えボタンの表示 Green 0: 単数 1:表 2:裏
-        if (MapData.DoubleGreen[MapDisp.GetTableHoleNum(t_star)])
+        if (MapData.DoubleGreen[MapDisp.GetTableHoleNum(t_hole)])
         {
             m_greenSelectButton.SetActive(true);
         }
@@ -279,7 +279,7 @@ public class NaviDisp : MonoBehaviour
         //ショット位置登録ボタン（ガラスのゲージとTeeボタン）
         SetShotPosButton();
 
-        if (MapData.DispAdviceFlag[MapDisp.GetTableHoleNum(t_star)])
+        if (MapData.DispAdviceFlag[MapDisp.GetTableHoleNum(t_hole)])
         {
             m_guideButton.SetActive(true);
         }
@@ -289,7 +289,7 @@ public class NaviDisp : MonoBehaviour
         }
 
         //バンカーボタン切り替え
-        if (RoundData.GuardBunkerFlg[t_star])
+        if (RoundData.GuardBunkerFlg[t_hole])
         {
             m_bunkerButton.GetComponent<Image>().sprite = m_spriteData.BUNKER_BUTTON_SPRITE[1];
         }
@@ -299,8 +299,8 @@ public class NaviDisp : MonoBehaviour
         }
 
         //ペナルティ回数表示
-        m_penaButtonText.text = RoundData.PenaltyCount[t_star].ToString();
-        if (RoundData.PenaltyCount[t_star] == 0)
+        m_penaButtonText.text = RoundData.PenaltyCount[t_hole].ToString();
+        if (RoundData.PenaltyCount[t_hole] == 0)
         {
             m_penaButtonText.color = m_colorK;
         }
@@ -310,8 +310,8 @@ public class NaviDisp : MonoBehaviour
         }
 
         //OB回数表示
-        m_obButtonText.text = RoundData.OBCount[t_star].ToString();
-        if (RoundData.OBCount[t_star] == 0)
+        m_obButtonText.text = RoundData.OBCount[t_hole].ToString();
+        if (RoundData.OBCount[t_hole] == 0)
         {
             m_obButtonText.color = m_colorK;
         }

@@ -89,49 +89,49 @@ public class PlayDay : MonoBehaviour {
     void SetDay(int year, int month){
 		GameObject.Find("MonthText").GetComponent<Text>().text = year.ToString() + "年" + month.ToString("D2") + "月";
 
-		int dy = month;
-		int dyy = year;
+		int shiftedMonth = month;
+		int shiftedYear = year;
 
-		if(dy < 3) {
-			dy += 13;
-			dyy--;
+		if(shiftedMonth < 3) {
+			shiftedMonth += 13;
+			shiftedYear--;
 		}
 		else {
-			dy++;
+			shiftedMonth++;
 		}
 	
-		int ka = Mathf.FloorToInt(dyy * 365.25f);
-		int dyt = Mathf.FloorToInt(dy * 30.6f);
-		int ahu = Mathf.FloorToInt(dyy / 400f);
-		int syu = Mathf.FloorToInt(dyy / 100f);
+		int yearDays = Mathf.FloorToInt(shiftedYear * 365.25f);
+		int monthDays = Mathf.FloorToInt(shiftedMonth * 30.6f);
+		int leapDays400 = Mathf.FloorToInt(shiftedYear / 400f);
+		int leapDays100 = Mathf.FloorToInt(shiftedYear / 100f);
 		
-		int jw = ka + dyt + ahu + 1 - syu - 429;
+		int dayNumber = yearDays + monthDays + leapDays400 + 1 - leapDays100 - 429;
 		
-		int hu = Mathf.FloorToInt( jw / 7f ) * 7;
-		int syou = (jw - hu + 1) % 7;
+		int weekStart = Mathf.FloorToInt( dayNumber / 7f ) * 7;
+		int firstWeekday = (dayNumber - weekStart + 1) % 7;
 
 		for ( int i = 0; i < 42; i++ ) {
-			if( i < (syou) || i >= System.DateTime.DaysInMonth( year, month ) + syou ) {
+			if( i < (firstWeekday) || i >= System.DateTime.DaysInMonth( year, month ) + firstWeekday ) {
                 GameObject.Find("PlayDay_Button" + i.ToString()).GetComponent<Button>().interactable = false;
                 GameObject.Find("PlayDay_Button" + i.ToString()).GetComponent<Image>().enabled = false;
 				GameObject.Find( "Text" + i.ToString() ).GetComponent<Text>().enabled = false;
 			} else {
                 if(!string.IsNullOrEmpty(openCompeStartDate))
                 {
-                    string day = year.ToString() + "-" + month.ToString("D2") + "-" + (i - syou + 1).ToString("D2") + " 00:00:00";
+                    string day = year.ToString() + "-" + month.ToString("D2") + "-" + (i - firstWeekday + 1).ToString("D2") + " 00:00:00";
                     if (day.CompareTo(openCompeStartDate) >= 0 && day.CompareTo(openCompeEndDate) <= 0)
                     {
                         GameObject.Find("PlayDay_Button" + i.ToString()).GetComponent<Button>().interactable = true;
                         GameObject.Find("PlayDay_Button" + i.ToString()).GetComponent<Image>().enabled = true;
                         GameObject.Find("PlayDay_Button" + i.ToString()).GetComponent<Image>().color = new Color(1, 1, 1, 1);
                         GameObject.Find("Text" + i.ToString()).GetComponent<Text>().enabled = true;
-                        GameObject.Find("Text" + i.ToString()).GetComponent<Text>().text = (i - syou + 1).ToString();
+                        GameObject.Find("Text" + i.ToString()).GetComponent<Text>().text = (i - firstWeekday + 1).ToString();
 
                         if (System.DateTime.Today.Year == year)
                         {
                             if (System.DateTime.Today.Month == month)
                             {
-                                if (System.DateTime.Today.Day == (i - syou + 1))
+                                if (System.DateTime.Today.Day == (i - firstWeekday + 1))
                                 {
                                     GameObject.Find("PlayDay_Button" + i.ToString()).GetComponent<Image>().color = new Color(1, 1, 0, 1);
                                 }
@@ -151,11 +151,11 @@ public class PlayDay : MonoBehaviour {
 				    GameObject.Find( "PlayDay_Button" + i.ToString() ).GetComponent<Image>().enabled = true;
 				    GameObject.Find( "PlayDay_Button" + i.ToString() ).GetComponent<Image>().color = new Color( 1,1,1,1 );
 				    GameObject.Find( "Text" + i.ToString() ).GetComponent<Text>().enabled = true;
-				    GameObject.Find( "Text" + i.ToString() ).GetComponent<Text>().text = ( i - syou + 1 ).ToString();
+				    GameObject.Find( "Text" + i.ToString() ).GetComponent<Text>().text = ( i - firstWeekday + 1 ).ToString();
 
 				    if ( System.DateTime.Today.Year == year ) {
 					    if ( System.DateTime.Today.Month == month ) {
-						    if ( System.DateTime.Today.Day == ( i - syou + 1 ) ) {
+						    if ( System.DateTime.Today.Day == ( i - firstWeekday + 1 ) ) {
 							    GameObject.Find( "PlayDay_Button" + i.ToString() ).GetComponent<Image>().color = new Color( 1,1,0,1 );
 						    }
 					    }

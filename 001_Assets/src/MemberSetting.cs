@@ -24,14 +24,14 @@ public class MemberSetting : MonoBehaviour {
 
 	// [設定項目]
 	public	Sprite[]							TEE_IMAGE;
-	private static string[]						memberName			= new string[4];
-	private static string[]						memberID			= new string[4];
-	private static string[]						notMemberID			= new string[4];
-	private static string[]						memberTee			= new string[4];
-	private static string[]						memberTeeID			= new string[4];
-	private static string[]						friendID			= new string[4];
-	private static bool[]						newFriend			= new bool[4];
-	private static bool[]						startFlg			= new bool[4];
+	private static string[]						memberName			= new string[PLAYER_MAX];
+	private static string[]						memberID			= new string[PLAYER_MAX];
+	private static string[]						notMemberID			= new string[PLAYER_MAX];
+	private static string[]						memberTee			= new string[PLAYER_MAX];
+	private static string[]						memberTeeID			= new string[PLAYER_MAX];
+	private static string[]						friendID			= new string[PLAYER_MAX];
+	private static bool[]						newFriend			= new bool[PLAYER_MAX];
+	private static bool[]						startFlg			= new bool[PLAYER_MAX];
 	private Dictionary<string,string>[]			teeList;
 	private string								deleteMemberID		= string.Empty;
 	private const int							ALLTEESET_MAX		= 6;						// ALLTEESETの表示管理用定数
@@ -237,7 +237,7 @@ public class MemberSetting : MonoBehaviour {
 				GameObject.Find("Player_Button" + i.ToString()).GetComponent<Image>().sprite				= BUTTON_IMAGE[1];
 			}
 		}
-		if(allyMemberIndex < 4) {
+		if(allyMemberIndex < PLAYER_MAX) {
 			GameObject.Find("Player_Button" + allyMemberIndex.ToString()).GetComponent<Button>().interactable		= true;
 			GameObject.Find("Player_Button" + allyMemberIndex.ToString()).GetComponent<Image>().sprite				= BUTTON_IMAGE[0];
 			GameObject.Find("PlayerText" + allyMemberIndex.ToString()).GetComponent<Text>().text					= "メンバー追加";
@@ -508,8 +508,8 @@ public class MemberSetting : MonoBehaviour {
 		if(string.IsNullOrEmpty(eventSeq)) {
 			RoundData.EventSeq	= compeSeq;
 		}
-		newFriend	= new bool[4];
-		startFlg	= new bool[4];
+		newFriend	= new bool[PLAYER_MAX];
+		startFlg	= new bool[PLAYER_MAX];
 		if(string.IsNullOrEmpty(eventSeq)) {			// イベント参加じゃない場合
 			IDictionary barg	= new Hashtable {
 				{"mem_no"			, OwnerData.MemberID},
@@ -824,8 +824,8 @@ public class MemberSetting : MonoBehaviour {
 				RoundData.FriendID[i]		= member2["friend_no"].ToString();
 			}
 		}
-		newFriend	= new bool[4];
-		startFlg	= new bool[4];
+		newFriend	= new bool[PLAYER_MAX];
+		startFlg	= new bool[PLAYER_MAX];
 		int[] outYds			= new int[9];
 		int[] inYds				= new int[9];
 		List<object>	course		= RoundData.CourseDetail;
@@ -984,14 +984,14 @@ public class MemberSetting : MonoBehaviour {
 	}
 	// メンバー情報の取得
 	public static void Init() {
-		memberName			= new string[4];
-		memberID			= new string[4];
-		notMemberID			= new string[4];
-		memberTee			= new string[4];
-		memberTeeID			= new string[4];
-		friendID			= new string[4];
-		newFriend			= new bool[4];
-		startFlg			= new bool[4];
+		memberName			= new string[PLAYER_MAX];
+		memberID			= new string[PLAYER_MAX];
+		notMemberID			= new string[PLAYER_MAX];
+		memberTee			= new string[PLAYER_MAX];
+		memberTeeID			= new string[PLAYER_MAX];
+		friendID			= new string[PLAYER_MAX];
+		newFriend			= new bool[PLAYER_MAX];
+		startFlg			= new bool[PLAYER_MAX];
 		compeName			= string.Empty;
 		compePass			= string.Empty;
 		golfCourseID		= string.Empty;
@@ -1193,9 +1193,9 @@ public class MemberSetting : MonoBehaviour {
 		int[,] bufPutt			= new int[4,18];
 		int[,] bufPoint			= new int[4,18];
 		string[,] bufFlg		= new string[4,18];
-		for(int i=0;i<4;i++) {
+		for(int i=0;i<PLAYER_MAX;i++) {
 			bool dataExsistFlg	= false;
-			for(int j=0;j<4;j++) {
+			for(int j=0;j<PLAYER_MAX;j++) {
 				if(memberID[i] == RoundData.MemberID[j]) {
 					if(notMemberID[i] == RoundData.NotMemberID[j] || int.Parse(memberID[i])>0) {
 						for(int k=0;k<18;k++) {
@@ -1230,7 +1230,7 @@ public class MemberSetting : MonoBehaviour {
 		Array.Copy(RoundData.MemberName,memberName,memberName.Length);
 		Array.Copy(RoundData.TeeID,memberTeeID,memberTeeID.Length);
 		Array.Copy(RoundData.FriendID,friendID,friendID.Length);
-		newFriend	= new bool[4];
+		newFriend	= new bool[PLAYER_MAX];
 		startFlg	= start;
 		Dictionary<string,string>[] teeList		= DBUtil.GetTeeList(GolfCourseData.GolfCourseID);
 		for(int i=0;i<memberTeeID.Length;i++) {

@@ -896,10 +896,10 @@ public class Friend : MonoBehaviour {
 				obje.transform.SetParent (parent, false);
 				if (margeFriendList.Count < FRIEND_MAX) {
 					RectTransform rect = obje.transform.GetComponent<RectTransform> ();
-					rect.anchoredPosition = new Vector2 (0f, -100f * (i + 1 - viewCnt2));
+					rect.anchoredPosition = new Vector2 (0f, -BUTTON_HEIGHT * (i + 1 - viewCnt2));
 				} else {
 					RectTransform rect = obje.transform.GetComponent<RectTransform> ();
-					rect.anchoredPosition = new Vector2 (0f, -100f * (i - viewCnt2));
+					rect.anchoredPosition = new Vector2 (0f, -BUTTON_HEIGHT * (i - viewCnt2));
 				}
 				obje.transform.FindChild ("NameText").GetComponent<Text> ().text = data ["friend_name"].ToString ();
 				obje.transform.FindChild ("NameText").GetComponent<Text> ().font = FontChecker.ReturnMatchFont (obje.transform.FindChild ("NameText").GetComponent<Text> ());
@@ -1019,10 +1019,10 @@ public class Friend : MonoBehaviour {
 				obje.transform.SetParent (parent, false);
 				if (margeFriendList.Count < FRIEND_MAX) {
 					RectTransform rect = obje.transform.GetComponent<RectTransform> ();
-					rect.anchoredPosition = new Vector2 (0f, -100f * (viewFriendCnt + 1));
+					rect.anchoredPosition = new Vector2 (0f, -BUTTON_HEIGHT * (viewFriendCnt + 1));
 				} else {
 					RectTransform rect = obje.transform.GetComponent<RectTransform> ();
-					rect.anchoredPosition = new Vector2 (0f, -100f * (viewFriendCnt));
+					rect.anchoredPosition = new Vector2 (0f, -BUTTON_HEIGHT * (viewFriendCnt));
 				}
 
 				obje.transform.FindChild ("NameText").GetComponent<Text> ().text = buff2 ["friend_name"].ToString ();
@@ -1146,10 +1146,10 @@ public class Friend : MonoBehaviour {
 				obje.transform.SetParent (parent, false);
 				if (margeFriendList.Count < FRIEND_MAX) {
 					RectTransform rect = obje.transform.GetComponent<RectTransform> ();
-					rect.anchoredPosition = new Vector2 (0f, -100f * (viewFriendCnt2 + 1));
+					rect.anchoredPosition = new Vector2 (0f, -BUTTON_HEIGHT * (viewFriendCnt2 + 1));
 				} else {
 					RectTransform rect = obje.transform.GetComponent<RectTransform> ();
-					rect.anchoredPosition = new Vector2 (0f, -100f * (viewFriendCnt2));
+					rect.anchoredPosition = new Vector2 (0f, -BUTTON_HEIGHT * (viewFriendCnt2));
 				}
 
 				obje.transform.FindChild ("NameText").GetComponent<Text> ().text = buff2 ["friend_name"].ToString ();

@@ -287,7 +287,7 @@ public class LeaderBoard : MonoBehaviour
 
 			GameObject item = (GameObject)Instantiate( listBoardPrefub );
 			item.transform.SetParent( content, false );	// 要素の追加
-			item.GetComponent<RectTransform>().anchoredPosition = new Vector2( item.GetComponent<RectTransform>().anchoredPosition.x, -56 * i );	// 要素の位置変更(要素の高さ回追加、要素の間隔を調整する場合は56じゃなく、要素の高さちょっと足したやつ等）
+			item.GetComponent<RectTransform>().anchoredPosition = new Vector2( item.GetComponent<RectTransform>().anchoredPosition.x, -CONTENT_HEIGHT * i );	// 要素の位置変更(要素の高さ回追加、要素の間隔を調整する場合は56じゃなく、要素の高さちょっと足したやつ等）
 
 			item.transform.FindChild( "Rank_Text" ).GetComponent<Text>().font = FontChecker.ReturnMatchFont( item.transform.FindChild( "Rank_Text" ).GetComponent<Text>() );
 			if ( boardInfo["hole_no"].ToString().Contains("S") )

@@ -106,7 +106,7 @@ public class OpenEvent : MonoBehaviour
 			Destroy( child.gameObject );
 		}
 		GameObject.Find( "Scroll_List" ).GetComponent<RectTransform>().sizeDelta = new Vector2( GameObject.Find( "Scroll_List" ).GetComponent<RectTransform>().sizeDelta.x, BUTTON_HEIGHT * eventList.Count );
-		GameObject.Find( "Scroll_List" ).GetComponent<RectTransform>().anchoredPosition = new Vector2( 0.0f, -120.0f * eventList.Count / 2.0f ); // リセット
+		GameObject.Find( "Scroll_List" ).GetComponent<RectTransform>().anchoredPosition = new Vector2( 0.0f, -BUTTON_HEIGHT * eventList.Count / 2.0f ); // リセット
 
 		// リスト作成
 		Transform parent = GameObject.Find( "Scroll_List" ).transform;
@@ -132,7 +132,7 @@ public class OpenEvent : MonoBehaviour
 			int listNum = listCount;	// AddListenerに渡すため、ローカル変数に入れて参照を回避
 			button_obj.GetComponent<Button> ().onClick.AddListener (() => { OnClickList (listNum); });
 
-			button_obj.GetComponent<RectTransform>().anchoredPosition = new Vector2( 0.0f, -120.0f * listCount );
+			button_obj.GetComponent<RectTransform>().anchoredPosition = new Vector2( 0.0f, -BUTTON_HEIGHT * listCount );
 			listCount++;
 		}
 		Popup.StopIndicator();

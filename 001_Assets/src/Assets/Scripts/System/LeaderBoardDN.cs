@@ -741,7 +741,7 @@ public class LeaderBoardDN : MonoBehaviour
             {
                 Dictionary<string, object> data = dataList[i] as Dictionary<string, object>;
 
-                for (int index = 0; index < 4; index++)
+                for (int index = 0; index < PLAYER_MAX; index++)
                 {
                     if (!string.IsNullOrEmpty(RoundData.MemberID[index]))
                     {
@@ -1767,7 +1767,7 @@ public class LeaderBoardDN : MonoBehaviour
             // 入力データがあるとき
             Popup.StartIndicator();
             List<object> memberList = new List<object>();
-            for (int MemberIndex = 0; MemberIndex < 4; MemberIndex++)
+            for (int MemberIndex = 0; MemberIndex < PLAYER_MAX; MemberIndex++)
             {
                 if (string.IsNullOrEmpty(RoundData.MemberID[MemberIndex]))
                 {
@@ -1919,7 +1919,7 @@ public class LeaderBoardDN : MonoBehaviour
             // 入力データがあるとき
             Popup.StartIndicator();
             List<object> memberList = new List<object>();
-            for (int memberIndex = 0; memberIndex < 4; memberIndex++)
+            for (int memberIndex = 0; memberIndex < PLAYER_MAX; memberIndex++)
             {
                 if (string.IsNullOrEmpty(RoundData.MemberID[memberIndex]))
                 {
@@ -2362,7 +2362,7 @@ public class LeaderBoardDN : MonoBehaviour
             // 入力データがあるとき
             Popup.StartIndicator();
             List<object> memberList = new List<object>();
-            for (int memberIndex = 0; memberIndex < 4; memberIndex++)
+            for (int memberIndex = 0; memberIndex < PLAYER_MAX; memberIndex++)
             {
                 if (string.IsNullOrEmpty(RoundData.MemberID[memberIndex]))
                 {
@@ -2765,7 +2765,7 @@ public class LeaderBoardDN : MonoBehaviour
             // 入力データがあるとき
             Popup.StartIndicator();
             List<object> memberList = new List<object>();
-            for (int MemberIndex = 0; MemberIndex < 4; MemberIndex++)
+            for (int MemberIndex = 0; MemberIndex < PLAYER_MAX; MemberIndex++)
             {
                 if (string.IsNullOrEmpty(RoundData.MemberID[MemberIndex]))
                 {
@@ -2922,7 +2922,7 @@ public class LeaderBoardDN : MonoBehaviour
             // 入力データがあるとき
             Popup.StartIndicator();
             List<object> memberList = new List<object>();
-            for (int memberIndex = 0; memberIndex < 4; memberIndex++)
+            for (int memberIndex = 0; memberIndex < PLAYER_MAX; memberIndex++)
             {
                 if (string.IsNullOrEmpty(RoundData.MemberID[memberIndex]))
                 {

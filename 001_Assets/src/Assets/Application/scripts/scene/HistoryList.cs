@@ -449,7 +449,7 @@ public class HistoryList : MonoBehaviour
 			
 			for (int i = 0; i < 10; i++)
 			{
-				m_buttonList[i].transform.localPosition = new Vector3(0f, -120f * i, 0f);
+				m_buttonList[i].transform.localPosition = new Vector3(0f, -BUTTON_HEIGHT * i, 0f);
 				
 				if(i < m_newHistoryList.Count) SetListPanelData(i);
 			}
@@ -508,7 +508,7 @@ public class HistoryList : MonoBehaviour
 		
 		GameObject targetObject = (GameObject)Instantiate(ListButtonPrefub);
 		targetObject.transform.SetParent(m_roundListTransform, false);
-		targetObject.transform.localPosition = new Vector3(0f, -120f * iData, 0f);
+		targetObject.transform.localPosition = new Vector3(0f, -BUTTON_HEIGHT * iData, 0f);
 		
 		targetObject.GetComponent<Image>().sprite = m_spriteData.SLIDE_FRAME_HISTORY_LIST[iData % 2];
 		

@@ -147,7 +147,7 @@ public static class RoundData
 	/// <summary>
 	/// ガードバンカーフラグ.
 	/// </summary>
-	static private bool[] guardBunkerFlg = new bool[18];
+	static private bool[] guardBunkerFlg = new bool[HOLE_MAX];
 	public static bool[] GuardBunkerFlg { get { return guardBunkerFlg; } set { guardBunkerFlg = value; } }
 
 
@@ -180,19 +180,19 @@ public static class RoundData
 	/// <summary>
 	/// パーオンフラグ.
 	/// </summary>
-	static private bool[] parOnFlg = new bool[18];
+	static private bool[] parOnFlg = new bool[HOLE_MAX];
 	public static bool[] ParOnFlg { get { return parOnFlg; } set { parOnFlg = value; } }
 
 	/// <summary>
 	/// サンドセーブフラグ.
 	/// </summary>
-	static private bool[] sandSaveFlg = new bool[18];
+	static private bool[] sandSaveFlg = new bool[HOLE_MAX];
 	public static bool[] SandSaveFlg { get { return sandSaveFlg; } set { sandSaveFlg = value; } }
 
 	/// <summary>
 	/// update flg.
 	/// </summary>
-	static private bool[] updateFlg = new bool[18];
+	static private bool[] updateFlg = new bool[HOLE_MAX];
 	public static bool[] UpdateFlg { get { return updateFlg; } set { updateFlg = value; } }
 
 	/// <summary>
@@ -397,14 +397,14 @@ public static class RoundData
 		}
 		fairClass = new string[HOLE_MAX];
 		teeOffClubClass = new string[HOLE_MAX];
-		guardBunkerFlg = new bool[18];
+		guardBunkerFlg = new bool[HOLE_MAX];
 		penaltyCount = new int[HOLE_MAX];
 		obCount = new int[HOLE_MAX];
 		drYds = new int[HOLE_MAX];
 		nearYds = new int[HOLE_MAX];
-		parOnFlg = new bool[18];
-		sandSaveFlg = new bool[18];
-		updateFlg = new bool[18];
+		parOnFlg = new bool[HOLE_MAX];
+		sandSaveFlg = new bool[HOLE_MAX];
+		updateFlg = new bool[HOLE_MAX];
 		inputOtherPuttFlg = true;
 		yds = new int[HOLE_MAX];
 		par = new int[HOLE_MAX];
@@ -504,7 +504,7 @@ public static class RoundData
 	public static void SetUpdateScore(WWW www)
 	{
 		// アップデート系を初期化
-		updateFlg = new bool[18];
+		updateFlg = new bool[HOLE_MAX];
 		var res = Json.Deserialize(www.text) as Dictionary<string, object>;
 		var members = res["member_list"] as List<object>;
 		for(int i = 0; i < memberID.Length; i++)

@@ -185,7 +185,7 @@ public class InvitationRoundList : MonoBehaviour
 		//リストの親の大きさを変える
 		RectTransform parentRect = GameObject.Find("Scroll_List").GetComponent<RectTransform>();
 		parentRect.sizeDelta = new Vector2(GameObject.Find("Scroll_List").GetComponent<RectTransform>().sizeDelta.x, BUTTON_HEIGHT * inviteList.Count);
-		GameObject.Find("Scroll_List").GetComponent<RectTransform>().anchoredPosition = new Vector2(0, (-120 * inviteList.Count) / 2);
+		GameObject.Find("Scroll_List").GetComponent<RectTransform>().anchoredPosition = new Vector2(0, (-BUTTON_HEIGHT * inviteList.Count) / 2);
 
 		//リスト描画
 		Transform parent = GameObject.Find("Scroll_List").transform;

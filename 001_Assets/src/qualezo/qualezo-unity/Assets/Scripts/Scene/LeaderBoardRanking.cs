@@ -687,7 +687,7 @@ public class LeaderBoardRanking : MonoBehaviour {
 			Popup.StartIndicator();
 
 			List<object> member_list = new List<object>();
-			for(int i = 0 ; i < 4 ; i++) {
+			for(int i = 0 ; i < PLAYER_MAX ; i++) {
 				if(string.IsNullOrEmpty(RoundData.MemberID[i])) {
 					break;
 				}
@@ -786,7 +786,7 @@ public class LeaderBoardRanking : MonoBehaviour {
 			Popup.StartIndicator();
 
 			List<object> member_list = new List<object>();
-			for(int i = 0 ; i < 4 ; i++) {
+			for(int i = 0 ; i < PLAYER_MAX ; i++) {
 				if(string.IsNullOrEmpty(RoundData.MemberID[i])) {
 					break;
 				}

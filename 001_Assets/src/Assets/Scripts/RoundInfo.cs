@@ -1052,7 +1052,7 @@ public class RoundInfo : MonoBehaviour
             for (int mdx = 0; mdx < memberList.Count; ++mdx) {
                 Dictionary<string, object> member = memberList[mdx] as Dictionary<string, object>;
 
-                string p_memName = member["mem_name"].ToString().ToString().Replace("<", "＜").Replace(">", "＞");
+                string p_memName = member["mem_name"].ToString().Replace("<", "＜").Replace(">", "＞");
                 body += System.Environment.NewLine + p_memName;
             }
         }

@@ -575,6 +575,9 @@ public class RoundInfo : MonoBehaviour
 
             if (result == 202) {
                 OwnerData.NonBillingFlg = true;
+            } else {
+                Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine + "何度も続くようであれば開発元に連絡してください。", null);
+                return;
             }
 
         }

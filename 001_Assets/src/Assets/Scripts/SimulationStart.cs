@@ -705,6 +705,12 @@ public class SimulationStart : MonoBehaviour
             {
                 OwnerData.NonBillingFlg = true;
             }
+            else
+            {
+                Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine +
+                    "何度も続くようであれば開発元に連絡してください。", null);
+                return;
+            }
         }
 
         // コースデータ保存

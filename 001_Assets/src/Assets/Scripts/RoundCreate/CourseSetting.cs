@@ -502,6 +502,10 @@ public class CourseSetting : MonoBehaviour {
 			UnityEngine.Debug.LogError("GetGolfDataでresultが0じゃなかったよ！[" + resData["result"] + "]");
 			if (outVal == 202) {
 				OwnerData.NonBillingFlg = true;
+			} else {
+				Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。" + Environment.NewLine
+					+ "何度も続くようであれば開発元に連絡してください。", null);
+				return;
 			}
 		}
 

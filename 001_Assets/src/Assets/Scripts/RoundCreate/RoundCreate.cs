@@ -199,6 +199,10 @@ public class RoundCreate : MonoBehaviour {
 			if (success == 202) {
 				// ログインAPI 非課金ユーザーエラー
 				OwnerData.NonBillingFlg = true;
+			} else {
+				Popup.PopupMessageBox("サーバーから正しく値を取得できませんでした。"
+					+ Environment.NewLine + "何度も続くようであれば開発元に連絡してください。");
+				return;
 			}
 		}
 

@@ -729,6 +729,10 @@ public class HistoryRound : MonoBehaviour
 			if( result == 202 ) {
 				//マップデータがまだ作成されてないときは、無料会員として扱う
 				OwnerData.NonBillingFlg = true;
+			} else {
+				Popup.PopupMessageBox( "サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine +
+				                      "何度も続くようであれば開発元に連絡してください。", null );
+				return;
 			}
 		}
 
@@ -869,6 +873,10 @@ public class HistoryRound : MonoBehaviour
 			if( result == 202 ) {
 				//マップデータがまだ作成されてないときは、無料会員として扱う
 				OwnerData.NonBillingFlg = true;
+			} else {
+				Popup.PopupMessageBox( "サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine +
+				                      "何度も続くようであれば開発元に連絡してください。", null );
+				return;
 			}
 		}
 
@@ -1016,6 +1024,10 @@ public class HistoryRound : MonoBehaviour
 			if( result == 202 ) {
 				//マップデータがまだ作成されてないときは、無料会員として扱う
 				OwnerData.NonBillingFlg = true;
+			} else {
+				Popup.PopupMessageBox( "サーバーから正しく値を取得できませんでした。" + System.Environment.NewLine +
+				                      "何度も続くようであれば開発元に連絡してください。", null );
+				return;
 			}
 		}
 		

@@ -683,6 +683,9 @@ public class HistoryRound : MonoBehaviour
 				}
 			}
 		}
+		for( int i = members.Count; i < RoundData.MemberID.Length; i++ ) {
+			RoundData.MemberID[i]				= string.Empty;
+		}
 
 		ScoreCard.PrevScene = "HistoryRound";
 		RoundData.GroupID = s_strGroupId;

@@ -191,9 +191,10 @@ public class Friend2 : MonoBehaviour
 		}
 
 		int num = startIndex;
+		int row = startIndex - skipCount;
 		listObject.transform.GetComponent<Button>().onClick.AddListener(delegate () { OnClickFriend(num); });
 
-		listObject.transform.FindChild("Lock_Button").GetComponent<Button>().onClick.AddListener(delegate () { OnClickLock(num); });
+		listObject.transform.FindChild("Lock_Button").GetComponent<Button>().onClick.AddListener(delegate () { OnClickLock(row); });
 		listObject.transform.FindChild("ListDelet_Button").GetComponent<Button>().onClick.AddListener(delegate () { OnClickDelete(num); });
 		listObject.transform.FindChild("ListEdit_Button").GetComponent<Button>().onClick.AddListener(delegate () { OnClickFriendEdit(num); });
 
@@ -599,13 +600,11 @@ public class Friend2 : MonoBehaviour
 				if (isLock[j])
 				{
 					listObject.transform.FindChild("ListDelet_Button").gameObject.SetActive(false);
-					Dictionary<string, object> friendData = null;
 					switch (viewPattern)
 					{
 						case 0:
 							//何もしない
-							friendData = margeFriendList[j] as Dictionary<string, object>;
-							if (int.Parse(friendData["mem_no"].ToString()) > 0)
+							if (!listObject.transform.FindChild("IDText").GetComponent<Text>().text.Contains("非会員"))
 							{
 								listObject.transform.FindChild("ListEdit_Button").gameObject.SetActive(false);
 							}
